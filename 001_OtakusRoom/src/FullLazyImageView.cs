@@ -1,0 +1,56 @@
+/*
+ * Overrides the lazy loader's decode and measurement: the base measure supplies the width, and the
+ * drawable's intrinsic size scales the height.
+ */
+using Android.Content;
+using Android.Graphics;
+using Android.Util;
+
+namespace OtakusRoom
+{
+	public class FullLazyImageView : LazyImageView
+	{
+		#region Constructors
+
+		private FullLazyImageView (Context context)
+			: base (context)
+		{
+			
+		}
+
+		public FullLazyImageView (Context context, IAttributeSet attrs)
+			: base (context, attrs)
+		{
+			
+		}
+
+		public FullLazyImageView (Context context, IAttributeSet attrs, int defStyle)
+			: base (context, attrs, defStyle)
+		{
+
+		}
+		#endregion
+
+		protected override Bitmap LoadBitmap (string path)
+		{
+			return OtakuAndroidHelper.DecodeBitmap (path, 500, 500);
+		}
+
+		protected override void OnMeasure (int widthMeasureSpec, int heightMeasureSpec)
+		{
+			base.OnMeasure (widthMeasureSpec, heightMeasureSpec);
+
+			var width = this.MeasuredWidth;
+			// Height is width × intrinsic height ÷ intrinsic width. For example, width 1080 with a
+			// 400×300 drawable gives 1080 × 0.75 = 810.
+			var height = this.Drawable.IntrinsicHeight;
+			var width2 = this.Drawable.IntrinsicWidth;
+
+			// calculate the image height.
+			var height2 = (int)(width * ((float)height / (float)width2));
+
+			// Replaces the base result. The int cast truncates the product.
+			this.SetMeasuredDimension (width, height2);
+		}
+	}
+}

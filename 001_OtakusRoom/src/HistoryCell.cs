@@ -1,0 +1,152 @@
+namespace OtakusRoom
+{
+    using System;
+    using System.Linq;
+    using System.Runtime.CompilerServices;
+    using System.Threading.Tasks;
+    using Android.Content;
+    using Android.Graphics;
+    using Android.Provider;
+    using Android.Support.V4.Widget;
+    using Android.Util;
+    using Android.Views;
+    using Android.Widget;
+    using Melvibex.PCLController;
+    using Java.Lang;
+    using Java.IO;
+
+    public class HistoryCell : LinearLayout, ILazyLoader
+    {
+        private LinearLayout bgLayer;
+
+        //writer
+        private TextView writerName;
+        private TextView writerDate;
+        private LazyImageView writerPicture;
+
+        //content
+        private TextView contentText;
+        private LazyImageView contentPicture;
+
+        private TextView roomName;
+        private ImageView followButton;
+
+        public HistoryCell(ViewGroup parent, int layoutResource)
+            : base(parent.Context)
+        {
+            var inflater = parent.Context.GetSystemService(Context.LayoutInflaterService) as LayoutInflater;
+            inflater.Inflate(layoutResource, this, true);
+
+            bgLayer = FindViewById<LinearLayout>(Resource.Id.bgLayer);
+
+            writerName = FindViewById<TextView>(Resource.Id.writerName);
+            writerDate = FindViewById<TextView>(Resource.Id.writerDate);
+            writerPicture = FindViewById<LazyImageView>(Resource.Id.writerPicture);
+            writerPicture.UseThumbnail = true;
+
+            contentText = FindViewById<TextView>(Resource.Id.contentText);
+            contentPicture = FindViewById<LazyImageView>(Resource.Id.contentPicture);
+            contentPicture.UseThumbnail = true;
+
+            roomName = FindViewById<TextView>(Resource.Id.roomName);
+            followButton = FindViewById<ImageView>(Resource.Id.followButton);
+        }
+
+        public bool NeedToLazyLoading()
+        {
+            if (contentPicture.Visibility == ViewStates.Visible && contentPicture.NeedToLazyLoading())
+            {
+                return true;
+            }
+
+            return false;
+        }
+
+        public async Task<bool> LazyLoadingNow()
+        {
+            var result = false;
+
+            if (contentPicture.Visibility == ViewStates.Visible && contentPicture.NeedToLazyLoading())
+            {
+                if (await contentPicture.LazyLoadingNow())
+                {
+                    result = true;
+                }
+            }
+
+            return result;
+        }
+
+        public void LazyUpdateNow()
+        {
+            if (contentPicture.Visibility == ViewStates.Visible)
+            {
+                contentPicture.LazyUpdateNow();
+            }
+        }
+
+        public void RecycleLazyLoaded()
+        {
+            writerPicture.RecycleLazyLoaded();
+            contentPicture.RecycleLazyLoaded();
+        }
+
+
+
+        protected override void OnDetachedFromWindow()
+        {
+            base.OnDetachedFromWindow();
+            RecycleLazyLoaded();
+        }
+
+        public void BindContent(OtakuController controller, OtakuHistory content)
+        {
+            if (content.CheckMark)
+            {
+                this.bgLayer.SetBackgroundColor(Color.AliceBlue);
+            }
+            else
+            {
+                this.bgLayer.SetBackgroundColor(Color.White);
+            }
+
+            if (string.IsNullOrEmpty(content.FileName1) && content.Link == null)
+            {
+                this.contentPicture.Visibility = ViewStates.Gone;
+            }
+            else
+            {
+                this.contentPicture.Visibility = ViewStates.Visible;
+                if (content.Link == null)
+                {
+                    this.contentPicture.LazyLoading(
+                        "http://media.example:31253/GetPicture.102?key=" + content.FileName1,
+                        OtakuAndroidHelper.GetCachePath(content.FileName1)
+                    );
+                }
+                else
+                {
+                    this.contentPicture.LazyLoading(
+                        content.Link.Image,
+                        OtakuAndroidHelper.GetCachePath(content.Link.Image.GetHashCode().ToString())
+                    );
+                }
+            }
+
+            this.writerName.Text = OtakuLocalStrings.LocalizedHistoryWriter(content.Who, content.How);
+            this.writerDate.Text = OtakuLocalStrings.LocalizedDate(content.When);
+            this.contentText.Text = OtakuLocalStrings.ParseMention(content.SummaryText);
+            this.roomName.Text = content.RoomName;
+
+            if (OtakuController.CheckThisFollow(content.Where))
+            {
+                this.followButton.SetImageResource(Resource.Drawable.follow_off);
+            }
+            else
+            {
+                this.followButton.SetImageResource(Resource.Drawable.follow_on);
+            }
+        }
+
+    }
+}

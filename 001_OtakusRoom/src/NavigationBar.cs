@@ -1,0 +1,69 @@
+using Android.Widget;
+using Android.Content;
+using Android.Util;
+using Android.Views;
+using Android.Graphics;
+
+namespace OtakusRoom
+{
+	public class NavigationBar : LinearLayout
+	{
+		Button rightButton;
+		TextView centerButton;
+		Button extraButton;
+		
+		public NavigationBar(Context context, IAttributeSet attrs) : base(context, attrs)
+		{
+			var inflater = context.GetSystemService(Context.LayoutInflaterService) as LayoutInflater;
+			inflater.Inflate(Resource.Layout.NavigationBar, this, true);
+		}
+
+		public Button RightButton
+		{
+			get
+			{
+				if (rightButton == null)
+				{
+					rightButton = base.FindViewById<Button>(Resource.Id.NavigstionBar_RightButton);
+				}
+				return rightButton;
+			}
+		}
+
+		public TextView CenterButton
+		{
+			get
+			{
+				if (centerButton == null)
+				{
+					centerButton = base.FindViewById<TextView>(Resource.Id.NavigstionBar_CenterButton);
+				}
+				return centerButton;
+			}
+		}
+
+		public Button ExtraButton
+		{
+			get
+			{
+				if (extraButton == null)
+				{
+					extraButton = base.FindViewById<Button>(Resource.Id.NavigstionBar_ExtraButton);
+				}
+				return extraButton;
+			}
+		}
+
+		public string Text
+		{
+			get
+			{
+				return CenterButton.Text;
+			}
+			set
+			{
+				CenterButton.Text = value;
+			}
+		}
+	}
+}

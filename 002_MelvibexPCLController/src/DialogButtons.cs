@@ -1,0 +1,12 @@
+namespace Melvibex.PCLController
+{
+    public enum DialogButtons
+    {
+        AbortRetryIgnore,
+        OK,
+        OKCancel,
+        RetryCancel,
+        YesNo,
+        YesNoCancel
+    }
+}
