@@ -3,8 +3,8 @@ namespace Melvibex.PCLController
     public enum DialogButtons
     {
         AbortRetryIgnore,
-        OK,
-        OKCancel,
+        Ok,
+        OkCancel,
         RetryCancel,
         YesNo,
         YesNoCancel

@@ -3,7 +3,7 @@ namespace Melvibex.PCLController
     public enum DialogResult
     {
         None,
-        OK,
+        Ok,
         Cancel,
         Abort,
         Retry,

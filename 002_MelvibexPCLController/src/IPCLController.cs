@@ -5,7 +5,7 @@ namespace Melvibex.PCLController
 {
     public interface IPCLController
     {
-        Task<DialogResult> ShowMessageBox(string text, DialogButtons buttons = DialogButtons.OK);
+        Task<DialogResult> ShowMessageBox(string text, DialogButtons buttons = DialogButtons.Ok);
 
         void ShowToast(string text);
 

@@ -55,6 +55,8 @@ namespace Melvibex.PCLController
 
         public static void WriteLog(string text)
         {
+            if (real != null)
+                real.WriteLog(text);
         }
     }
 }

@@ -134,7 +134,7 @@ namespace OtakusRoom
 					}
 					else
 					{
-						_reportedReplyUserList = OtakuHelper.ToJsonObject<List<int>>(text);
+						_reportedReplyUserList = JsonHelper.ToJsonObject<List<int>>(text);
 					}
 				}
 
@@ -157,7 +157,7 @@ namespace OtakusRoom
 					}
 					else
 					{
-						_reportedUserList = OtakuHelper.ToJsonObject<List<int>>(text);
+						_reportedUserList = JsonHelper.ToJsonObject<List<int>>(text);
 					}
 				}
 
@@ -180,7 +180,7 @@ namespace OtakusRoom
 					}
 					else
 					{
-						_reportedPostList = OtakuHelper.ToJsonObject<List<long>>(text);
+						_reportedPostList = JsonHelper.ToJsonObject<List<long>>(text);
 					}
 				}
 
@@ -203,7 +203,7 @@ namespace OtakusRoom
 					}
 					else
 					{
-						_reportedReplyList = OtakuHelper.ToJsonObject<List<long>>(text);
+						_reportedReplyList = JsonHelper.ToJsonObject<List<long>>(text);
 					}
 				}
 
@@ -456,50 +456,51 @@ namespace OtakusRoom
 				OtakuContent result = new OtakuContent();
 				result.RoomName = GetLocalString("follow_empty");
 				result.ReplyCount = 0;
-				result.WriterNickName = "OTAKU";
+				result.WriterComment = "OTAKU";
 				result.LikeCount = 0;
-				result.UpdateTime = toDateTime1970;
+				result.CreatedDate = toDateTime1970;
 				return new List<OtakuContent>() { result };
 			}
 
 			FollowListingRequest requestBody = new FollowListingRequest()
 			{
-				BoardNo = 9223372036854775807,
-				RoomNoList = list
+				FollowList = list
 			};
 
 			string text = MakeRequestText(requestBody, false);
 
-			return await this.Request<List<OtakuContent>>("FollowListing.102", text);
+			var followList = await this.Request<List<OtakuContent>>("FollowListing.102", text);
+			return followList == null ? null : FilterList(followList);
 		}
 
 		public async Task<List<OtakuContent>> LoadTimelineList(int timelineKind, long pageNo = long.MaxValue)
 		{
 			ListingRequest requestBody = new ListingRequest()
 			{
-				RoomNo = timelineKind,
-				BoardNo = pageNo
+				Key = timelineKind,
+				LocaleId = OtakuTimeLine.LocaleIdFor(timelineKind),
+				UserNo = timelineKind == OtakuTimeLine.User ? GetSavedUserNo() : 0,
+				PageNo = pageNo
 			};
 
 			string text = MakeRequestText(requestBody, false);
 
-			List<OtakuContent> list = await this.Request<List<OtakuContent>>("Timeline.102", text);
-			OtakuTimelineKind kind = (OtakuTimelineKind)Enum.ToObject(typeof(OtakuTimelineKind), timelineKind);
+			List<OtakuContent> list = await this.Request<List<OtakuContent>>("Listing.102", text);
 
-			if (list == null && kind == OtakuTimelineKind.Unfollow)
+			if (list == null && timelineKind == OtakuTimeLine.Follow)
 			{
 				DateTime toDateTime1970 = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
 				OtakuContent result = new OtakuContent();
 				result.RoomName = GetLocalString("unfollow_empty");
 				result.ReplyCount = 0;
-				result.WriterNickName = "OTAKU";
+				result.WriterComment = "OTAKU";
 				result.LikeCount = 0;
-				result.UpdateTime = toDateTime1970;
+				result.CreatedDate = toDateTime1970;
 				return new List<OtakuContent>() { result };
 			}
 
-			return list;
+			return list == null ? null : FilterList(list);
 		}
 
 		public async Task<List<OtakuContent>> LoadContentList(int roomNo, long pageNo = long.MaxValue)
@@ -507,14 +508,14 @@ namespace OtakusRoom
 			ListingRequest requestBody = new ListingRequest()
 			{
 				RoomNo = roomNo,
-				BoardNo = pageNo
+				PageNo = pageNo
 			};
 
 			string text = MakeRequestText(requestBody, false);
 
-			List<OtakuContent> list = await this.Request<List<OtakuContent>>("ContentList.102", text);
+			List<OtakuContent> list = await this.Request<List<OtakuContent>>("Listing.102", text);
 
-			return list;
+			return list == null ? null : FilterList(list);
 		}
 
 		public async Task<bool> ChangeUserPicture(string path)
@@ -707,7 +708,7 @@ namespace OtakusRoom
 
 		string MakeRequestText(object jsonObject, bool encrypt)
 		{
-			string text = OtakuHelper.ToJsonText(jsonObject);
+			string text = JsonHelper.ToJsonString(jsonObject);
 
 			if (encrypt)
 			{
@@ -835,7 +836,7 @@ namespace OtakusRoom
 			{
 				UserNo = GetSavedUserNo(),
 				DeviceId = GetSavedDeviceId(),
-				OtakuPushId = OtakuHelper.ToJsonText(temp)
+				OtakuPushId = JsonHelper.ToJsonString(temp)
 			};
 
 			string text = MakeRequestText(requestBody, true);
@@ -887,12 +888,12 @@ namespace OtakusRoom
 				}
 				else
 				{
-					return OtakuHelper.ToJsonObject<bool>(text);
+					return JsonHelper.ToJsonObject<bool>(text);
 				}
 			}
 			set
 			{
-				string text = OtakuHelper.ToJsonText(value);
+				string text = JsonHelper.ToJsonString(value);
 				PCLHelper.SaveToBackup("EULAChecked", text);
 			}
 		}
@@ -920,11 +921,15 @@ namespace OtakusRoom
 			};
 
 			string text = MakeRequestText(requestBody, false);
-			RefreshContentResponse2 response = await this.Request<RefreshContentResponse2>("RefreshContent.102", text);
+			RefreshContentResponse2 response = await this.Request<RefreshContentResponse2>("RefreshContent2.102", text);
 
 			if (response == null)
 			{
 				await this.ShowLocalizedMessageBox("error_receive");
+			}
+			else if (response.ReplyList != null)
+			{
+				response.ReplyList = FilterReplyList(response.ReplyList);
 			}
 
 			return response;
@@ -939,16 +944,16 @@ namespace OtakusRoom
 			HistoryListRequest requestBody = new HistoryListRequest()
 			{
 				Key = key,
-				HistoryNo = pageNo
+				UserNo = GetSavedUserNo(),
+				PageNo = pageNo
 			};
 
 			string text = MakeRequestText(requestBody, false);
-			List<OtakuHistory> list = await this.Request<List<OtakuHistory>>("Alarm.102", text);
+			List<OtakuHistory> list = await this.Request<List<OtakuHistory>>("HistoryList.102", text);
 
 			if (list == null)
 			{
-				OtakuHistory otakuHistory = new OtakuHistory(0L, HistoryType.Reply, HistoryHow.Reply, 0, 0, OtakuController.HeadForDateTimeNow(), 0L, Guid.Empty, this.GetLocalString("history_gone"));
-				otakuHistory.HowMuch = 0;
+				OtakuHistory otakuHistory = new OtakuHistory() { How = HistoryHow.Reply, When = OtakuController.HeadForDateTimeNow(), SummaryText = this.GetLocalString("history_gone") };
 				list = new List<OtakuHistory>()
 				{
 					otakuHistory
@@ -956,16 +961,8 @@ namespace OtakusRoom
 			}
 			else if (list.Count == 0)
 			{
-				OtakuHistory otakuHistory2 = new OtakuHistory(0L, HistoryType.Reply, HistoryHow.Reply, 0, 0, OtakuController.HeadForDateTimeNow(), 0L, Guid.Empty, this.GetLocalString("history_empty"));
-				otakuHistory2.HowMuch = 0;
+				OtakuHistory otakuHistory2 = new OtakuHistory() { How = HistoryHow.Reply, When = OtakuController.HeadForDateTimeNow(), SummaryText = this.GetLocalString("history_empty") };
 				list.Add(otakuHistory2);
-			}
-			else
-			{
-				foreach (OtakuHistory otakuHistory3 in list)
-				{
-					otakuHistory3.WhoFromUtf8();
-				}
 			}
 
 			//filter here!
@@ -982,13 +979,13 @@ namespace OtakusRoom
 			ReplyListRequest requestBody = new ReplyListRequest()
 			{
 				BoardNo = boardNo,
-				ReplyNo = pageNo
+				PageNo = pageNo
 			};
 
 			string text = MakeRequestText(requestBody, false);
 			List<OtakuReply> responseList = await this.Request<List<OtakuReply>>("ReplyList.102", text);
 
-			return responseList;
+			return responseList == null ? null : FilterReplyList(responseList);
 		}
 
 		#endregion
@@ -1194,6 +1191,7 @@ namespace OtakusRoom
 			}
 
 			//text check
+			ParsedLink parsedLink = null;
 			var lines = text.Split(Environment.NewLine.ToCharArray());
 
 			foreach (var line in lines)
@@ -1218,6 +1216,7 @@ namespace OtakusRoom
 
 							break;
 						}
+						parsedLink = link;
 					}
 				}
 			}
@@ -1228,12 +1227,13 @@ namespace OtakusRoom
 				DeviceId = GetSavedDeviceId(),
 				BoardNo = content.BoardNo,
 				Text = text,
+				ParsedLink = await MakeParsedLink(text, parsedLink)
 			};
 
 			var requestBody2 = new EditContentRequestWrapper()
 			{
-				Temp1 = OtakuHelper.ToJsonText(requestBody),
-				UploadFileList = fileDataList.ToArray()
+				Request = JsonHelper.ToJsonString(requestBody),
+				UploadFileList = fileDataList
 			};
 
 			string text2 = this.MakeRequestText(requestBody2, true);
@@ -1290,6 +1290,7 @@ namespace OtakusRoom
 			}
 
 			//text check
+			ParsedLink parsedLink = null;
 			var lines = text.Split(Environment.NewLine.ToCharArray());
 
 			foreach (var line in lines)
@@ -1314,6 +1315,7 @@ namespace OtakusRoom
 
 							return 0L;
 						}
+						parsedLink = link;
 					}
 				}
 			}
@@ -1341,13 +1343,14 @@ namespace OtakusRoom
 				DeviceId = GetSavedDeviceId(),
 				RoomNo = this.CurrentRoomNo,
 				Text = text,
-				Lang = this.GetLocaleId()
+				LocaleId = this.GetLocaleId(),
+				ParsedLink = await MakeParsedLink(text, parsedLink)
 			};
 
 			var requestBody2 = new MakeContentRequestWrapper()
 			{
-				Temp1 = OtakuHelper.ToJsonText(requestBody),
-				UploadFileList = fileDataList.ToArray()
+				Request = JsonHelper.ToJsonString(requestBody),
+				UploadFileList = fileDataList
 			};
 
 			string text2 = this.MakeRequestText(requestBody2, true);
@@ -1625,8 +1628,7 @@ namespace OtakusRoom
 
 				RecentGroup = recentGroup,
 				Text = text,
-				SkipFiles = skipFile,
-				Lang = this.GetLocaleId()
+				LocaleId = this.GetLocaleId()
 			};
 
 			byte[] uploadFile = null;
@@ -1643,7 +1645,7 @@ namespace OtakusRoom
 
 			MakeReplyRequestWrapper requestBody2 = new MakeReplyRequestWrapper()
 			{
-				Temp1 = OtakuHelper.ToJsonText(requestBody),
+				Request = JsonHelper.ToJsonString(requestBody),
 				UploadFile = uploadFile,
 			};
 

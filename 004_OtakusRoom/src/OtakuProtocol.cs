@@ -299,6 +299,7 @@ namespace OtakusRoom
 	public class EditContentResponse
 	{
 		public long BoardNo;
+		public ResultState ResultState;
 	}
 
 	public class MakeContentRequest
@@ -321,6 +322,7 @@ namespace OtakusRoom
 	public class MakeContentResponse
 	{
 		public long BoardNo;
+		public ResultState ResultState;
 	}
 
 	public class MakeReplyRequestWrapper
@@ -344,6 +346,7 @@ namespace OtakusRoom
 	public class MakeReplyResponse
 	{
 		public long ReplyNo;
+		public ResultState ResultState;
 	}
 
 	public class MakeLikeRequest
