@@ -13,7 +13,6 @@ using Android.Runtime;
 using Android.Support.V4.Widget;
 using System.Threading.Tasks;
 using Android.Views;
-using RealOtaku2;
 using Android.Preferences;
 using Java.Interop;
 
@@ -49,18 +48,18 @@ namespace OtakusRoom
 		{
 			base.OnCreate(bundle);
 
-			SetContentView(Resource.Layout.AlarmActivity);
-			emptyAlarm = FindViewById<TextView>(Resource.Id.AlarmList_Empty);
+			SetContentView(Resource.Layout.Alarm);
+			emptyAlarm = FindViewById<TextView>(Resource.Id.EmptyAlarm);
 			emptyAlarm.Text = GetLocalString("empty_alarm");
 
 			BindText("alarm_setting");
 			BindText("alarm_vibrate");
 			BindText("alarm_sound");
 
-			soundMark = FindViewById<TextView>(Resource.Id.AlarmSound_Value);
+			soundMark = FindViewById<TextView>(Resource.Id.SoundMark);
 
 			soundMark.Text = (otakuController.AlarmSoundOn ? "ON": "OFF");
-			vibrateMark = FindViewById<TextView>(Resource.Id.AlarmVibrate_Value);
+			vibrateMark = FindViewById<TextView>(Resource.Id.VibrateMark);
 			vibrateMark.Text = (otakuController.AlarmVibrateOn ? "ON": "OFF");
 
 			navigationBar.Text = GetLocalString("title_alarm");

@@ -7,7 +7,6 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using OtakusRoom.RealOtaku2;
 using Android.Graphics;
 
 namespace OtakusRoom
@@ -35,28 +34,28 @@ namespace OtakusRoom
 		{
 			LayoutInflater inflater = parent.Context.GetSystemService (Context.LayoutInflaterService) as LayoutInflater;
 			inflater.Inflate (layoutResource, this, true);
-			roomCell = FindViewById<LinearLayout> (Resource.Id.cellRoomBar);
-			roomName = FindViewById<TextView> (Resource.Id.textView_room_name);
-			followButton = FindViewById<ImageView> (Resource.Id.followButton);
-			writerName = FindViewById<TextView> (Resource.Id.textView_writer_name);
-			writerComment = FindViewById<TextView> (Resource.Id.textView_writer_comment);
-			writerDate = FindViewById<TextView> (Resource.Id.textView_written_date);
-			writerPicture = FindViewById<LazyImageView> (Resource.Id.imageView_writer);
+			roomCell = FindViewById<LinearLayout> (Resource.Id.RoomCell);
+			roomName = FindViewById<TextView> (Resource.Id.RoomName);
+			followButton = FindViewById<ImageView> (Resource.Id.FollowButton);
+			writerName = FindViewById<TextView> (Resource.Id.WriterName);
+			writerComment = FindViewById<TextView> (Resource.Id.WriterComment);
+			writerDate = FindViewById<TextView> (Resource.Id.WriterDate);
+			writerPicture = FindViewById<LazyImageView> (Resource.Id.WriterPicture);
 			writerPicture.UseThumbnail = true;
-			contentText = FindViewById<TextView> (Resource.Id.textView_message_text);
-			contentPicture = FindViewById<LazyImageView> (Resource.Id.imageView_content);
-			likeReplyText = FindViewById<TextView> (Resource.Id.textView_like_reply);
-			likeButton = FindViewById<Button> (Resource.Id.button_like);
-			parsedLink = FindViewById<LinearLayout> (Resource.Id.parsedLink);
-			linkTitle = FindViewById<TextView> (Resource.Id.textView_link_title);
-			linkDescription = FindViewById<TextView> (Resource.Id.textView_link_description);
-			linkHost = FindViewById<TextView> (Resource.Id.textView_link_host);
-			linkImage = FindViewById<SquareLazyImageView> (Resource.Id.imageView_link);
+			contentText = FindViewById<TextView> (Resource.Id.ContentText);
+			contentPicture = FindViewById<LazyImageView> (Resource.Id.ContentPicture);
+			likeReplyText = FindViewById<TextView> (Resource.Id.LikeReplyText);
+			likeButton = FindViewById<Button> (Resource.Id.LikeButton);
+			parsedLink = FindViewById<LinearLayout> (Resource.Id.ParsedLink);
+			linkTitle = FindViewById<TextView> (Resource.Id.LinkTitle);
+			linkDescription = FindViewById<TextView> (Resource.Id.LinkDescription);
+			linkHost = FindViewById<TextView> (Resource.Id.LinkHost);
+			linkImage = FindViewById<SquareLazyImageView> (Resource.Id.LinkImage);
 			linkImage.Wide = true;
 			likeButton.Text = OtakuLocalStrings.GetString ("like");
-			Button replyButton = FindViewById<Button> (Resource.Id.button_reply);
+			Button replyButton = FindViewById<Button> (Resource.Id.ReplyButton);
 			replyButton.Text = OtakuLocalStrings.GetString ("reply");
-			Button shareButton = FindViewById<Button> (Resource.Id.button_share);
+			Button shareButton = FindViewById<Button> (Resource.Id.ShareButton);
 			shareButton.Text = OtakuLocalStrings.GetString ("share");
 		}
 
@@ -132,9 +131,9 @@ namespace OtakusRoom
 				roomName.Text = content.RoomName;
 				if (followButton != null) {
 					if (OtakuController.CheckThisFollow (content.RoomNo))
-						followButton.SetImageResource (Resource.Drawable.heart);
+						followButton.SetImageResource (Resource.Drawable.follow);
 					else
-						followButton.SetImageResource (Resource.Drawable.ic_new_heart);
+						followButton.SetImageResource (Resource.Drawable.unfollow);
 				}
 			}
 			if (!showFullContent)
@@ -149,7 +148,7 @@ namespace OtakusRoom
 					OtakuAndroidHelper.GetCachePath (content.Link.Image.GetHashCode ().ToString ()));
 			}
 			if (contentPicture.Visibility == ViewStates.Visible) {
-				contentPicture.LazyLoading ("http://media.example:31253/GetPicture.102?key=" + content.FileNameList [0],
+				contentPicture.LazyLoading (OtakuAddress.ContentPictureURL + content.FileNameList [0],
 					OtakuAndroidHelper.GetCachePath (content.FileNameList [0]));
 			}
 			writerName.Text = OtakuLocalStrings.LocalizedUserName (content.WriterNo);
@@ -160,7 +159,7 @@ namespace OtakusRoom
 			} else {
 				likeReplyText.Visibility = ViewStates.Gone;
 			}
-			writerPicture.LazyLoading ("http://media.example:31253/UserPicture.102?key=" + content.WriterNo, 
+			writerPicture.LazyLoading (OtakuAddress.UserPictureURL + content.WriterNo, 
 				OtakuAndroidHelper.ProfilePath (content.WriterNo));
 			if (!showFullContent) {
 				writerDate.Text = OtakuLocalStrings.LocalizedDate (content.CreatedDate);

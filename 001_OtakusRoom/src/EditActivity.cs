@@ -34,7 +34,7 @@ namespace OtakusRoom
 		protected override void OnCreate (Bundle savedInstanceState)
 		{
 			base.OnCreate (savedInstanceState);
-			SetContentView (Resource.Layout.write);
+			SetContentView (Resource.Layout.Write);
 			navigationBar.Text = GetLocalString ("edit");
 			navigationBar.RightButton.Text = GetLocalString ("upload");
 
@@ -42,10 +42,10 @@ namespace OtakusRoom
 				UploadButtonClicked ();
 			};
 				
-			webContainer = FindViewById<FrameLayout> (Resource.Id.writeWebContainer);
-			uploadPicture = FindViewById<ImageView> (Resource.Id.uploadPicture);
+			webContainer = FindViewById<FrameLayout> (Resource.Id.WebContainer);
+			uploadPicture = FindViewById<ImageView> (Resource.Id.UploadPicture);
 
-			galleryButton = FindViewById<ImageButton> (Resource.Id.galleryButton);
+			galleryButton = FindViewById<ImageButton> (Resource.Id.GalleryButton);
 			galleryButton.Click += delegate {
 				OpenImagePicker ();
 			};

@@ -12,7 +12,6 @@ using Android.Gms.Gcm;
 using Android.Support.V4.App;
 using Android.Util;
 using Android.Support.V4.Content;
-using RealOtaku2;
 using Android.Gms.Gcm.Iid;
 using Android.Preferences;
 using Android.Content.PM;
@@ -86,9 +85,9 @@ namespace OtakusRoom
 				builder.SetDefaults(defaults);
 			}
 			builder.SetAutoCancel(true);
-			builder.SetSmallIcon(Resource.Drawable.notification);
-			builder.SetContentTitle(this.ApplicationContext.GetString(Resource.String.TteulSwagJeoro_Eodin));
-			builder.SetContentText(this.ApplicationContext.GetString(Resource.String.NotificationText));
+			builder.SetSmallIcon(Resource.Drawable.icon);
+			builder.SetContentTitle(this.ApplicationContext.GetString(Resource.String.app_name));
+			builder.SetContentText(this.ApplicationContext.GetString(Resource.String.new_alarm));
 			builder.SetContentIntent(pendingIntent);
 			
 			NotificationManager manager = this.GetSystemService(Context.NotificationService) as NotificationManager;

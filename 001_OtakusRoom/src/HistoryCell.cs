@@ -37,19 +37,19 @@ namespace OtakusRoom
             var inflater = parent.Context.GetSystemService(Context.LayoutInflaterService) as LayoutInflater;
             inflater.Inflate(layoutResource, this, true);
 
-            bgLayer = FindViewById<LinearLayout>(Resource.Id.bgLayer);
+            bgLayer = FindViewById<LinearLayout>(Resource.Id.CellBackgroundLayer);
 
-            writerName = FindViewById<TextView>(Resource.Id.writerName);
-            writerDate = FindViewById<TextView>(Resource.Id.writerDate);
-            writerPicture = FindViewById<LazyImageView>(Resource.Id.writerPicture);
+            writerName = FindViewById<TextView>(Resource.Id.WriterName);
+            writerDate = FindViewById<TextView>(Resource.Id.WriterDate);
+            writerPicture = FindViewById<LazyImageView>(Resource.Id.WriterPicture);
             writerPicture.UseThumbnail = true;
 
-            contentText = FindViewById<TextView>(Resource.Id.contentText);
-            contentPicture = FindViewById<LazyImageView>(Resource.Id.contentPicture);
+            contentText = FindViewById<TextView>(Resource.Id.ContentText);
+            contentPicture = FindViewById<LazyImageView>(Resource.Id.ContentPicture);
             contentPicture.UseThumbnail = true;
 
-            roomName = FindViewById<TextView>(Resource.Id.roomName);
-            followButton = FindViewById<ImageView>(Resource.Id.followButton);
+            roomName = FindViewById<TextView>(Resource.Id.RoomName);
+            followButton = FindViewById<ImageView>(Resource.Id.FollowButton);
         }
 
         public bool NeedToLazyLoading()
@@ -120,7 +120,7 @@ namespace OtakusRoom
                 if (content.Link == null)
                 {
                     this.contentPicture.LazyLoading(
-                        "http://media.example:31253/GetPicture.102?key=" + content.FileName1,
+                        OtakuAddress.ContentPictureURL + content.FileName1,
                         OtakuAndroidHelper.GetCachePath(content.FileName1)
                     );
                 }
@@ -140,11 +140,11 @@ namespace OtakusRoom
 
             if (OtakuController.CheckThisFollow(content.Where))
             {
-                this.followButton.SetImageResource(Resource.Drawable.follow_off);
+                this.followButton.SetImageResource(Resource.Drawable.follow);
             }
             else
             {
-                this.followButton.SetImageResource(Resource.Drawable.follow_on);
+                this.followButton.SetImageResource(Resource.Drawable.unfollow);
             }
         }
 

@@ -24,7 +24,7 @@ namespace OtakusRoom
 			{
 				if (rightButton == null)
 				{
-					rightButton = base.FindViewById<Button>(Resource.Id.NavigstionBar_RightButton);
+					rightButton = base.FindViewById<Button>(Resource.Id.RightButton);
 				}
 				return rightButton;
 			}
@@ -36,7 +36,7 @@ namespace OtakusRoom
 			{
 				if (centerButton == null)
 				{
-					centerButton = base.FindViewById<TextView>(Resource.Id.NavigstionBar_CenterButton);
+					centerButton = base.FindViewById<TextView>(Resource.Id.TitleText);
 				}
 				return centerButton;
 			}
@@ -48,7 +48,7 @@ namespace OtakusRoom
 			{
 				if (extraButton == null)
 				{
-					extraButton = base.FindViewById<Button>(Resource.Id.NavigstionBar_ExtraButton);
+					extraButton = base.FindViewById<Button>(Resource.Id.ExtraButton);
 				}
 				return extraButton;
 			}

@@ -22,9 +22,9 @@ namespace OtakusRoom
             : base(parent.Context)
         {
             var inflater = parent.Context.GetSystemService(Context.LayoutInflaterService) as LayoutInflater;
-            inflater.Inflate(Resource.Layout.contentCell_Search, this, true);
+            inflater.Inflate(Resource.Layout.SearchRoomCell, this, true);
 
-            roomName = FindViewById<TextView>(Resource.Id.roomName);
+            roomName = FindViewById<TextView>(Resource.Id.RoomName);
         }
 
         public void BindContent(SearchRoomResponse content)

@@ -35,7 +35,7 @@ namespace OtakusRoom
 	
 		protected override BaseAdapter CreateAdapter ()
 		{
-			return new ContentAdapter(Resource.Layout.Content);
+			return new ContentAdapter(Resource.Layout.RoomContentCell);
 		}
 
 		protected override void OnCreate (Bundle bundle)
@@ -44,7 +44,7 @@ namespace OtakusRoom
 
 			SetContentView (Resource.Layout.Room);
 
-			emptyRoom = FindViewById<TextView> (Resource.Id.empty_room);
+			emptyRoom = FindViewById<TextView> (Resource.Id.EmptyRoom);
 			emptyRoom.Text = GetLocalString ("empty_room");
 
 			navigationBar.Text = otakuController.CurrentRoomName;
@@ -140,7 +140,7 @@ namespace OtakusRoom
 			base.OnCreate (bundle);
 
 			if (OtakuLocalStrings.CurrentLanguage == "ko") {
-				SetContentView (Resource.Layout.SearchRoom_Ko);
+				SetContentView (Resource.Layout.SearchRoomKo);
 				input.Hint = GetLocalString ("search_room_hint");
 			} else {
 				SetContentView (Resource.Layout.SearchRoom);

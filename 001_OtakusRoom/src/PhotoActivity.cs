@@ -12,7 +12,6 @@ using Android.Provider;
 using Android.Util;
 using Android.Views;
 using Android.Graphics.Drawables;
-using RealOtaku2;
 using Android.Preferences;
 using UK.CO.Senab.Photoview;
 
@@ -85,14 +84,14 @@ namespace OtakusRoom
 		protected override void OnCreate(Bundle bundle)
 		{
 			base.OnCreate(bundle);
-			SetContentView(Resource.Layout.PhotoActivity);
+			SetContentView(Resource.Layout.Photo);
 
 			photoPath = Intent.GetStringExtra("PhotoFileName");
 			
 			bitmap = OtakuAndroidHelper.DecodeBitmap(photoPath, 500, 500);
 			if (bitmap != null)
 			{
-				var photoView = FindViewById<ImageView>(Resource.Id.PhotoActivity_ImageView);
+				var photoView = FindViewById<ImageView>(Resource.Id.iv_photo);
 				photoView.SetImageBitmap(bitmap);
 				mAttacher = new PhotoViewAttacher(photoView);
 				mAttacher.SetOnLongClickListener(this);

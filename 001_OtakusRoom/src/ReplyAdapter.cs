@@ -10,7 +10,6 @@ using Android.Widget;
 
 namespace OtakusRoom
 {
-	using RealOtaku2;
 
 	public class ReplyAdapter : BaseAdapter<OtakuReply>
 	{

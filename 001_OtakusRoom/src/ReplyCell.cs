@@ -7,7 +7,6 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using OtakusRoom.RealOtaku2;
 using Android.Graphics;
 
 namespace OtakusRoom
@@ -27,16 +26,16 @@ namespace OtakusRoom
 		{
 			LayoutInflater inflater = parent.Context.GetSystemService (Context.LayoutInflaterService) as LayoutInflater;
 			inflater.Inflate (Resource.Layout.ReplyCell, this, true);
-			writerName = FindViewById<TextView> (Resource.Id.textView_writer_name);
-			writerComment = FindViewById<TextView> (Resource.Id.textView_writer_comment);
-			writerDate = FindViewById<TextView> (Resource.Id.textView_written_date);
-			writerPicture = FindViewById<LazyImageView> (Resource.Id.imageView_writer);
+			writerName = FindViewById<TextView> (Resource.Id.WriterName);
+			writerComment = FindViewById<TextView> (Resource.Id.WriterComment);
+			writerDate = FindViewById<TextView> (Resource.Id.WriterDate);
+			writerPicture = FindViewById<LazyImageView> (Resource.Id.WriterPicture);
 			writerPicture.UseThumbnail = true;
-			contentPicture = FindViewById<SquareLazyImageView> (Resource.Id.imageView_content);
+			contentPicture = FindViewById<SquareLazyImageView> (Resource.Id.ContentPicture);
 			contentPicture.Wide = true;
-			contentText = FindViewById<TextView> (Resource.Id.textView_message_text);
-			replyCell = FindViewById<LinearLayout> (Resource.Id.view_content);
-			moreButton = FindViewById<Button> (Resource.Id.button_load_more);
+			contentText = FindViewById<TextView> (Resource.Id.ContentText);
+			replyCell = FindViewById<LinearLayout> (Resource.Id.ReplyCell);
+			moreButton = FindViewById<Button> (Resource.Id.ReplyMoreCell);
 			moreButton.Text = OtakuLocalStrings.GetString ("load_more_reply");
 		}
 
@@ -96,12 +95,12 @@ namespace OtakusRoom
 				writerComment.Text = reply.WriterComment;
 				writerDate.Text = OtakuLocalStrings.LocalizedDate (reply.CreatedDate);
 				contentText.Text = OtakuLocalStrings.ParseMention (reply.MessageText);
-				writerPicture.LazyLoading ("http://media.example:31253/UserPicture.102?key=" + reply.WriterNo, OtakuAndroidHelper.ProfilePath(reply.WriterNo));
+				writerPicture.LazyLoading (OtakuAddress.UserPictureURL + reply.WriterNo, OtakuAndroidHelper.ProfilePath(reply.WriterNo));
 				if (string.IsNullOrEmpty (reply.FileName1)) {
 					contentPicture.Visibility = ViewStates.Gone;
 				} else {
 					contentPicture.Visibility = ViewStates.Visible;
-					contentPicture.LazyLoading ("http://media.example:31253/GetPicture.102?key=" + reply.FileName1,
+					contentPicture.LazyLoading (OtakuAddress.ContentPictureURL + reply.FileName1,
 						OtakuAndroidHelper.GetCachePath (reply.FileName1));
 				}
 			} else {

@@ -22,7 +22,6 @@ using Android.Gms.Maps;
 using Android.Gms.Maps.Model;
 using Java.Interop;
 
-using RealOtaku2;
 
 namespace OtakusRoom
 {
@@ -62,7 +61,7 @@ namespace OtakusRoom
       navigationBar.RightButton.Visibility = ViewStates.Gone;
 
       uploadPicture = FindViewById<ImageView>(Resource.Id.UploadPicture);
-      galleryButton = FindViewById<ImageButton>(Resource.Id.galleryButton);
+      galleryButton = FindViewById<ImageButton>(Resource.Id.GalleryButton);
       galleryButton.Click += (sender, e) => OpenImagePicker();
 
       scrollToBottom = otakuController.Load<bool>("OtakuKeyNamesScrollToBottom", false);

@@ -27,13 +27,13 @@ namespace OtakusRoom
 
         protected override BaseAdapter CreateAdapter()
         {
-            return new ContentAdapter(Resource.Layout.contentCell_Chat);
+            return new ContentAdapter(Resource.Layout.MainContentCell);
         }
 
         protected override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
-            SetContentView(Resource.Layout.activity_TimeLine);
+            SetContentView(Resource.Layout.Timeline);
             timelineKind = Intent.GetIntExtra("TimelineKind", 1);
 
             navigationBar.Text = OtakuTimeLine.TitleFor(timelineKind) + " - TIMELINE beta";

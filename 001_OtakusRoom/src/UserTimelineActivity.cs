@@ -32,7 +32,7 @@ namespace OtakusRoom
 
 		protected override BaseAdapter CreateAdapter ()
 		{
-			return new ContentAdapter (Resource.Layout.user);
+			return new ContentAdapter (Resource.Layout.UserCell);
 		}
 
 		private void RefreshProfileText()
@@ -47,13 +47,13 @@ namespace OtakusRoom
 		protected override void OnCreate (Bundle bundle)
 		{
 			base.OnCreate (bundle);
-			SetContentView (Resource.Layout.userpage);
-			empty = FindViewById<TextView> (Resource.Id.emptyText);
+			SetContentView (Resource.Layout.User);
+			empty = FindViewById<TextView> (Resource.Id.EmptyUser);
 			empty.Text = GetLocalString ("empty_user");
 
-			nickNameView = FindViewById<TextView> (Resource.Id.userNickName);
+			nickNameView = FindViewById<TextView> (Resource.Id.CommentView);
 
-			var changeText = FindViewById<TextView> (Resource.Id.commentText);
+			var changeText = FindViewById<TextView> (Resource.Id.user_picture_hint);
 			changeText.Text = GetLocalString ("user_picture_hint");
 			BindText ("change");
 			BindText ("user_picture_change");
@@ -66,8 +66,8 @@ namespace OtakusRoom
 
 		private async void BindUserPicture()
 		{
-			var button = FindViewById<ImageButton> (Resource.Id.userPictureView);
-			var ret = await PCLFile.IsExistFileAsync (localPath);
+			var button = FindViewById<ImageButton> (Resource.Id.PictureButton);
+			var ret = PCLFile.FileExists (localPath);
 			if (ret) {
 				button.Click += delegate {
 					if (File.Exists(localPath)) {
@@ -123,7 +123,7 @@ namespace OtakusRoom
 		{
 			get {
 				if (_remotePath == null) {
-					_remotePath = "http://pictures.example:31253/UserPicture.102?key=" + userNo;
+					_remotePath = OtakuAddress.UserPictureURL + userNo;
 				}
 				return _remotePath;
 			}

@@ -11,12 +11,9 @@ using Android.Views;
 using Android.Text;
 using Android.Widget;
 using Android.Webkit;
-using OtakusRoom.RealOtaku2;
-using PCLController;
 using Android.Graphics.Drawables;
 using Android.Graphics;
 using Android.Provider;
-using OtakusRoom.PortableLibrary;
 
 namespace OtakusRoom
 {
@@ -45,9 +42,9 @@ namespace OtakusRoom
 				UploadButtonClicked ();
 			};
 
-			webContainer = FindViewById<FrameLayout> (Resource.Id.webContainer);
-			uploadPicture = FindViewById<ImageView> (Resource.Id.uploadPicture);
-			galleryButton = FindViewById<ImageButton> (Resource.Id.galleryButton);
+			webContainer = FindViewById<FrameLayout> (Resource.Id.WebContainer);
+			uploadPicture = FindViewById<ImageView> (Resource.Id.UploadPicture);
+			galleryButton = FindViewById<ImageButton> (Resource.Id.GalleryButton);
 			galleryButton.Click += (sender, e) =>
 			{
 				OpenImagePicker ();

@@ -459,6 +459,7 @@ namespace OtakusRoom
 				result.WriterComment = "OTAKU";
 				result.LikeCount = 0;
 				result.CreatedDate = toDateTime1970;
+				result.FileNameList = new List<string>();
 				return new List<OtakuContent>() { result };
 			}
 
@@ -497,6 +498,7 @@ namespace OtakusRoom
 				result.WriterComment = "OTAKU";
 				result.LikeCount = 0;
 				result.CreatedDate = toDateTime1970;
+				result.FileNameList = new List<string>();
 				return new List<OtakuContent>() { result };
 			}
 
