@@ -14,8 +14,6 @@ namespace Android.App
 	[AttributeUsage(AttributeTargets.Class)]
 	public class ActivityAttribute : Attribute
 	{
-		public string Label { get; set; }
-		public string Icon { get; set; }
 		public bool MainLauncher { get; set; }
 		public LaunchMode LaunchMode { get; set; }
 		public ScreenOrientation ScreenOrientation { get; set; }
@@ -32,7 +30,7 @@ namespace Android.App
 		public string[] Actions { get; }
 	}
 
-	public enum Result { Canceled = 0, Ok = -1, FirstUser = 1 }
+	public enum Result { Canceled = 0, Ok = -1 }
 
 	public class Application : ContextWrapper
 	{
@@ -54,9 +52,7 @@ namespace Android.App
 
 		public Intent Intent { get; set; }
 		public bool IsFinishing { get; private set; }
-		public bool IsDestroyed { get; private set; }
 		public Window Window { get; }
-		public LayoutInflater LayoutInflater => new(this);
 
 		protected virtual void OnCreate(Bundle savedInstanceState) { }
 		protected virtual void OnStart() { }
@@ -75,14 +71,13 @@ namespace Android.App
 		internal void DoResume() { if (stopped) { stopped = false; OnStart(); } OnResume(); resumed = true; }
 		internal void DoPause() { resumed = false; OnPause(); }
 		internal void DoStop() { stopped = true; OnStop(); }
-		internal void DoDestroy() { IsFinishing = true; IsDestroyed = true; OnDestroy(); content.Detach(); }
+		internal void DoDestroy() { IsFinishing = true; OnDestroy(); content.Detach(); }
 		internal void DoNewIntent(Intent intent) => OnNewIntent(intent);
 		internal void DoResult(int code, Result result, Intent data) => OnActivityResult(code, result, data);
 
 		public bool RequestWindowFeature(WindowFeatures featureId) => true;
-		public virtual void SetContentView(int layoutResID) { content.RemoveAllViews(); LayoutInflater.Inflate(layoutResID, content, true); }
+		public virtual void SetContentView(int layoutResID) { content.RemoveAllViews(); new LayoutInflater(this).Inflate(layoutResID, content, true); }
 		public virtual void SetContentView(View view) { content.RemoveAllViews(); content.AddView(view); }
-		public View FindViewById(int id) => content.FindViewById(id);
 		public T FindViewById<T>(int id) where T : View => content.FindViewById<T>(id);
 		public void RunOnUiThread(Action action) => AndroidHost.OnMain(action);
 
@@ -115,8 +110,7 @@ namespace Android.App
 			var menu = new ContextMenu(info);
 			OnCreateContextMenu(menu, target, info);
 			if (menu.Items.Count == 0) return;
-			var d = new AlertDialog.Builder(this).SetTitle(menu.Header)
-				.SetItems(menu.Items.Select(i => i.Title).ToArray(), (s, e) => OnContextItemSelected(menu.Items[e.Which])).Create();
+			var d = new AlertDialog.Builder(this).SetItems(menu.Items.Select(i => i.Title).ToArray(), (s, e) => OnContextItemSelected(menu.Items[e.Which])).Create();
 			d.Show();
 		}
 	}
@@ -131,22 +125,19 @@ namespace Android.App
 		public string Title { get; protected set; }
 		public string Message { get; protected set; }
 		public string[] Items { get; internal set; }
-		public bool IsShowing { get; private set; }
-		public event EventHandler CancelEvent, DismissEvent;
-		public void SetTitle(string title) => Title = title;
+		bool showing;
+		public event EventHandler CancelEvent;
 		public void SetCancelable(bool flag) => Cancelable = flag;
 		public virtual Button GetButton(int whichButton) => null;
 		public virtual void Show()
 		{
-			if (IsShowing) return;
-			IsShowing = true;
+			if (showing) return;
+			showing = true;
 			lock (AndroidHost.dialogs) { AndroidHost.dialogs.Add(this); if (!AndroidHost.openDialogs.Contains(this)) AndroidHost.openDialogs.Add(this); }
 		}
 		public void Dismiss()
 		{
-			bool was;
-			lock (AndroidHost.dialogs) { was = IsShowing; IsShowing = false; AndroidHost.dialogs.Remove(this); AndroidHost.openDialogs.Remove(this); }
-			if (was) DismissEvent?.Invoke(this, EventArgs.Empty);
+			lock (AndroidHost.dialogs) { showing = false; AndroidHost.dialogs.Remove(this); AndroidHost.openDialogs.Remove(this); }
 		}
 		public void Cancel() { CancelEvent?.Invoke(this, EventArgs.Empty); Dismiss(); }
 		internal virtual void ClickItem(int which) { }
@@ -186,12 +177,9 @@ namespace Android.App
 			readonly List<Action<AlertDialog>> steps = new();
 			public Builder(Context context) { this.context = context; }
 			Builder Step(Action<AlertDialog> a) { steps.Add(a); return this; }
-			public Builder SetTitle(string title) => Step(d => d.Title = title);
 			public Builder SetMessage(string message) => Step(d => d.Message = message);
-			public Builder SetCancelable(bool cancelable) => Step(d => d.Cancelable = cancelable);
 			public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => Step(d => d.AddButton(-1, text, handler));
 			public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => Step(d => d.AddButton(-2, text, handler));
-			public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) => Step(d => d.AddButton(-3, text, handler));
 			public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler) => Step(d => { d.Items = items; d.itemHandler = handler; });
 			public AlertDialog Create() { var d = new AlertDialog(context); foreach (var s in steps) s(d); return d; }
 			public AlertDialog Show() { var d = Create(); d.Show(); return d; }

@@ -33,7 +33,6 @@ namespace Android.Content
 		public virtual ContentResolver ContentResolver => new();
 		public virtual Context ApplicationContext => AndroidHost.App;
 		public virtual Java.IO.File FilesDir => new(OS.Environment.Dir("files"));
-		public virtual Java.IO.File CacheDir => new(OS.Environment.Dir("cache"));
 		public virtual Java.IO.File ExternalCacheDir => new(OS.Environment.Dir("external", "Android", "data", PackageName, "cache"));
 		public virtual ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => Prefs.Open(name);
 		public string GetString(int resId) => AppRes.String(resId) ?? "";
@@ -44,23 +43,22 @@ namespace Android.Content
 
 	public class ContextWrapper : Context { }
 
-	public enum FileCreationMode { Private = 0, WorldReadable = 1, WorldWriteable = 2, Append = 32768 }
+	public enum FileCreationMode { Private = 0 }
 
 	[Flags]
-	public enum ActivityFlags { NewTask = 0x10000000, SingleTop = 0x20000000, ClearTop = 0x4000000, NoHistory = 0x40000000 }
+	public enum ActivityFlags { SingleTop = 0x20000000, ClearTop = 0x4000000 }
 
 	public class Intent : Java.Lang.Object
 	{
 		public const string ActionView = "android.intent.action.VIEW", ActionSend = "android.intent.action.SEND",
-			ActionPick = "android.intent.action.PICK", ActionGetContent = "android.intent.action.GET_CONTENT",
+			ActionGetContent = "android.intent.action.GET_CONTENT",
 			ActionMediaScannerScanFile = "android.intent.action.MEDIA_SCANNER_SCAN_FILE",
-			ExtraText = "android.intent.extra.TEXT", ExtraSubject = "android.intent.extra.SUBJECT";
+			ExtraText = "android.intent.extra.TEXT";
 		internal Type Component;
 		Bundle extras;
 
 		public Intent() { }
 		public Intent(string action) { Action = action; }
-		public Intent(string action, Android.Net.Uri uri) { Action = action; Data = uri; }
 		public Intent(Context packageContext, Type type) { Component = type; }
 
 		public string Action { get; set; }
@@ -74,10 +72,8 @@ namespace Android.Content
 
 		public Intent SetData(Android.Net.Uri data) { Data = data; return this; }
 		public Intent SetType(string type) { Type = type; return this; }
-		public Intent SetAction(string action) { Action = action; return this; }
 		public Intent SetClass(Context packageContext, Type type) { Component = type; return this; }
 		public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
-		public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
 		/// <summary>The stand-in has one target per intent: the chooser is the target itself.</summary>
 		public static Intent CreateChooser(Intent target, string title) => target;
 
@@ -86,13 +82,11 @@ namespace Android.Content
 		public Intent PutExtra(string name, int value) => Put(name, value);
 		public Intent PutExtra(string name, long value) => Put(name, value);
 		public Intent PutExtra(string name, bool value) => Put(name, value);
-		public Intent PutExtras(Bundle bundle) { foreach (var kv in bundle.Map) Put(kv.Key, kv.Value); return this; }
-		public bool HasExtra(string name) => extras?.ContainsKey(name) == true;
 		public void RemoveExtra(string name) => extras?.Map.Remove(name);
 		public string GetStringExtra(string name) => extras?.GetString(name);
-		public int GetIntExtra(string name, int defaultValue) => extras?.GetInt(name, defaultValue) ?? defaultValue;
-		public long GetLongExtra(string name, long defaultValue) => extras?.GetLong(name, defaultValue) ?? defaultValue;
-		public bool GetBooleanExtra(string name, bool defaultValue) => extras?.GetBoolean(name, defaultValue) ?? defaultValue;
+		public int GetIntExtra(string name, int defaultValue) => extras == null ? defaultValue : extras.Get(name, defaultValue);
+		public long GetLongExtra(string name, long defaultValue) => extras == null ? defaultValue : extras.Get(name, defaultValue);
+		public bool GetBooleanExtra(string name, bool defaultValue) => extras == null ? defaultValue : extras.Get(name, defaultValue);
 
 		public override string ToString() =>
 			"Intent { " + (Action != null ? "act=" + Action + " " : "") + (Data != null ? "dat=" + Data + " " : "")
@@ -102,27 +96,18 @@ namespace Android.Content
 
 	public interface ISharedPreferences
 	{
-		bool Contains(string key);
 		string GetString(string key, string defValue);
-		int GetInt(string key, int defValue);
-		long GetLong(string key, long defValue);
-		bool GetBoolean(string key, bool defValue);
 		ISharedPreferencesEditor Edit();
 	}
 
 	public interface ISharedPreferencesEditor
 	{
 		ISharedPreferencesEditor PutString(string key, string value);
-		ISharedPreferencesEditor PutInt(string key, int value);
-		ISharedPreferencesEditor PutLong(string key, long value);
-		ISharedPreferencesEditor PutBoolean(string key, bool value);
 		ISharedPreferencesEditor Remove(string key);
-		ISharedPreferencesEditor Clear();
 		bool Commit();
-		void Apply();
 	}
 
-	/// <summary>Preferences kept as &lt;DataDir&gt;/shared_prefs/&lt;name&gt;.json, written on Commit/Apply.</summary>
+	/// <summary>Preferences kept as &lt;DataDir&gt;/shared_prefs/&lt;name&gt;.json, written on Commit.</summary>
 	sealed class Prefs : Java.Lang.Object, ISharedPreferences
 	{
 		static readonly Dictionary<string, Prefs> open = new();
@@ -130,51 +115,29 @@ namespace Android.Content
 		internal static Prefs Open(string name) { lock (open) return open.TryGetValue(name, out var p) ? p : open[name] = new Prefs(name); }
 
 		readonly string file;
-		readonly Dictionary<string, object> map = new();
+		readonly Dictionary<string, string> map;
 		Prefs(string name)
 		{
 			file = Path.Combine(OS.Environment.Dir("shared_prefs"), name + ".json");
-			if (!File.Exists(file)) return;
-			foreach (var p in JsonDocument.Parse(File.ReadAllText(file)).RootElement.EnumerateObject())
-				map[p.Name] = p.Value.ValueKind switch
-				{
-					JsonValueKind.String => p.Value.GetString(),
-					JsonValueKind.True => true,
-					JsonValueKind.False => false,
-					JsonValueKind.Number => p.Value.GetInt64(),
-					_ => null,
-				};
+			map = File.Exists(file) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(file)) : new();
 		}
 
-		object Get(string key) { lock (map) return map.TryGetValue(key, out var v) ? v : null; }
-		public bool Contains(string key) { lock (map) return map.ContainsKey(key); }
-		public string GetString(string key, string defValue) => Get(key) as string ?? defValue;
-		public int GetInt(string key, int defValue) => Get(key) is long l ? (int)l : defValue;
-		public long GetLong(string key, long defValue) => Get(key) is long l ? l : defValue;
-		public bool GetBoolean(string key, bool defValue) => Get(key) is bool b ? b : defValue;
+		public string GetString(string key, string defValue) { lock (map) return map.TryGetValue(key, out var v) ? v : defValue; }
 		public ISharedPreferencesEditor Edit() => new Editor(this);
 
 		sealed class Editor : Java.Lang.Object, ISharedPreferencesEditor
 		{
 			readonly Prefs prefs;
-			readonly List<(string key, object value, bool remove)> changes = new();
-			bool clear;
+			readonly List<(string key, string value)> changes = new();
 			public Editor(Prefs prefs) { this.prefs = prefs; }
-			ISharedPreferencesEditor Put(string key, object value, bool remove = false) { changes.Add((key, value, remove)); return this; }
-			public ISharedPreferencesEditor PutString(string key, string value) => Put(key, value, value == null);
-			public ISharedPreferencesEditor PutInt(string key, int value) => Put(key, (long)value);
-			public ISharedPreferencesEditor PutLong(string key, long value) => Put(key, value);
-			public ISharedPreferencesEditor PutBoolean(string key, bool value) => Put(key, value);
-			public ISharedPreferencesEditor Remove(string key) => Put(key, null, true);
-			public ISharedPreferencesEditor Clear() { clear = true; return this; }
-			public void Apply() => Commit();
+			public ISharedPreferencesEditor PutString(string key, string value) { changes.Add((key, value)); return this; }
+			public ISharedPreferencesEditor Remove(string key) => PutString(key, null);
 			public bool Commit()
 			{
 				lock (prefs.map)
 				{
-					if (clear) prefs.map.Clear();
-					foreach (var (k, v, remove) in changes) if (remove) prefs.map.Remove(k); else prefs.map[k] = v;
-					changes.Clear(); clear = false;
+					foreach (var (k, v) in changes) if (v == null) prefs.map.Remove(k); else prefs.map[k] = v;
+					changes.Clear();
 					File.WriteAllText(prefs.file, JsonSerializer.Serialize(prefs.map));
 				}
 				return true;
@@ -206,10 +169,8 @@ namespace Android.Content
 
 	public class IntentFilter : Java.Lang.Object
 	{
-		internal readonly List<string> Actions = new();
-		public IntentFilter() { }
-		public IntentFilter(string action) { Actions.Add(action); }
-		public void AddAction(string action) => Actions.Add(action);
+		internal readonly string Action;
+		public IntentFilter(string action) { Action = action; }
 	}
 
 	public interface IDialogInterface { void Cancel(); void Dismiss(); }
@@ -225,7 +186,7 @@ namespace Android.Content
 namespace Android.Content.PM
 {
 	public enum LaunchMode { Multiple = 0, SingleTop = 1, SingleTask = 2, SingleInstance = 3 }
-	public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1 }
+	public enum ScreenOrientation { Portrait = 1 }
 	[Flags] public enum PackageInfoFlags { None = 0 }
 
 	public class PackageInfo : Java.Lang.Object

@@ -1,5 +1,5 @@
 // Stand-in for the Android host: Android.Graphics. A bitmap keeps the file's bytes and the size its
-// PNG/JPEG/GIF header gives; nothing is decoded to pixels, and Compress writes the kept bytes.
+// PNG/JPEG header gives; nothing is decoded to pixels, and Compress writes the kept bytes.
 using System;
 using System.IO;
 using System.Threading.Tasks;
@@ -23,7 +23,6 @@ namespace Android.Graphics
 			return true;
 		}
 
-		public static Bitmap CreateScaledBitmap(Bitmap src, int dstWidth, int dstHeight, bool filter) => new(src.Bytes, dstWidth, dstHeight);
 		public static Bitmap CreateBitmap(Bitmap source, int x, int y, int width, int height, Matrix m, bool filter) =>
 			m != null && Math.Abs(m.Rotation % 180) == 90 ? new(source.Bytes, height, width) : new(source.Bytes, width, height);
 		public override string ToString() => $"Bitmap {Width}x{Height}";
@@ -46,15 +45,6 @@ namespace Android.Graphics
 			try { bytes = File.ReadAllBytes(pathName); } catch (Exception) { bytes = Array.Empty<byte>(); }
 			return Decode(bytes, opts);
 		}
-		public static Bitmap DecodeByteArray(byte[] data, int offset, int length) => DecodeByteArray(data, offset, length, null);
-		public static Bitmap DecodeByteArray(byte[] data, int offset, int length, Options opts) => Decode(data.AsSpan(offset, length).ToArray(), opts);
-		public static Bitmap DecodeStream(Stream stream) => DecodeStream(stream, null, null);
-		public static Bitmap DecodeStream(Stream stream, Rect outPadding, Options opts)
-		{
-			var ms = new MemoryStream();
-			stream.CopyTo(ms);
-			return Decode(ms.ToArray(), opts);
-		}
 		public static async Task<Bitmap> DecodeStreamAsync(Stream stream, Rect outPadding, Options opts)
 		{
 			var ms = new MemoryStream();
@@ -75,13 +65,11 @@ namespace Android.Graphics
 		static int BE(byte[] b, int i) => b[i] << 8 | b[i + 1];
 		static int BE32(byte[] b, int i) => BE(b, i) << 16 | BE(b, i + 2);
 
-		/// <summary>Width and height from a PNG IHDR, a JPEG SOFn segment or a GIF screen descriptor; -1 if unknown.</summary>
+		/// <summary>Width and height from a PNG IHDR or a JPEG SOFn segment; -1 if unknown.</summary>
 		static (int, int, string) Size(byte[] b)
 		{
 			if (b.Length >= 24 && b[0] == 0x89 && b[1] == 'P' && b[2] == 'N' && b[3] == 'G')
 				return (BE32(b, 16), BE32(b, 20), "image/png");
-			if (b.Length >= 10 && b[0] == 'G' && b[1] == 'I' && b[2] == 'F')
-				return (b[6] | b[7] << 8, b[8] | b[9] << 8, "image/gif");
 			if (b.Length >= 4 && b[0] == 0xFF && b[1] == 0xD8)
 			{
 				int i = 2;
@@ -117,21 +105,15 @@ namespace Android.Graphics
 	{
 		readonly int argb;
 		public Color(int argb) { this.argb = argb; }
-		public static Color Argb(int alpha, int red, int green, int blue) => new(alpha << 24 | (red & 255) << 16 | (green & 255) << 8 | blue & 255);
-		public static Color Rgb(int red, int green, int blue) => Argb(255, red, green, blue);
-		public byte A => (byte)(argb >> 24);
-		public byte R => (byte)(argb >> 16);
-		public byte G => (byte)(argb >> 8);
-		public byte B => (byte)argb;
+		public static Color Rgb(int red, int green, int blue) => new(255 << 24 | (red & 255) << 16 | (green & 255) << 8 | blue & 255);
 		public int ToArgb() => argb;
 		public static Color Black => Rgb(0, 0, 0);
 		public static Color White => Rgb(255, 255, 255);
 		public static Color AliceBlue => Rgb(240, 248, 255);
-		public static Color Transparent => new(0);
 		public override string ToString() => "#" + ((uint)argb).ToString("X8");
 	}
 
-	[Flags] public enum TypefaceStyle { Normal = 0, Bold = 1, Italic = 2, BoldItalic = 3 }
+	[Flags] public enum TypefaceStyle { Normal = 0, Bold = 1 }
 
 	public class Typeface : Java.Lang.Object
 	{

@@ -18,7 +18,8 @@
 //                                      open dialogs and picker (they wait for the host) and no HTTP
 //                                      request is in flight; false on timeout.
 //   void Post(Action action)           run on the main loop.
-//   Activity CurrentActivity; IReadOnlyList<Activity> Activities (bottom first).
+//   Activity CurrentActivity; IReadOnlyList<Activity> Activities (bottom first). The screen is
+//                                      CurrentActivity.Window.DecorView (a view tree: Id, Visibility, Text, ...).
 //   void Back()                        cancel the picker, else cancel the top dialog, else Back key.
 //   void Key(Keycode code)             OnKeyDown on the current activity (Back falls to OnBackPressed).
 //   IReadOnlyList<Dialog> Dialogs      dialogs showing over the current activity, top last: Title, Message, Items, GetButton(which).
@@ -29,7 +30,7 @@
 //   View Row(AbsListView list, int position)   scroll the row into the window and return its view.
 //   void ClickItem(AbsListView list, int position)   tap a list row (ItemClick).
 //   void Scroll(AbsListView list, int firstPosition)  scroll (int.MaxValue = to the end).
-//   void Pull(PullToRefresharp.Android.Widget.ListView list)  pull to refresh.
+//   void Pull(PullToRefresharp.Android.Widget.ListView list)  scroll to the top and pull to refresh.
 //   Intent PendingPick; void AnswerPick(string path)  the StartActivityForResult of a non-activity
 //                                      intent (image picker): path null cancels.
 //   IReadOnlyList<string> Toasts; IReadOnlyList<Intent> OpenedIntents (view/send/scan/other
@@ -166,6 +167,7 @@ namespace Android.Runtime
 			lock (notifications) notifications.Clear();
 			receivers.Clear();
 			pick = null;
+			AppAssembly = null;
 			BackupDataChangedCount = 0; TokenGeneration = 0; Clipboard = null;
 			Prefs.Forget();
 			AppRes.Forget();
@@ -200,6 +202,7 @@ namespace Android.Runtime
 		public static Activity Start(Type activityType, Intent intent = null)
 		{
 			Loop.Install();
+			if (AppAssembly != activityType.Assembly) { AppAssembly = activityType.Assembly; AppRes.Forget(); }
 			intent ??= new Intent();
 			intent.Component = activityType;
 			return Launch(activityType, intent, null, -1);
@@ -360,7 +363,8 @@ namespace Android.Runtime
 			list.ScrollTo(firstPosition);
 		}
 
-		public static void Pull(PullToRefresharp.Android.Widget.ListView list) { Loop.Install(); list.Pull(); }
+		/// <summary>A pull happens at the top of the list: it scrolls there first.</summary>
+		public static void Pull(PullToRefresharp.Android.Widget.ListView list) { Loop.Install(); list.ScrollTo(0); list.Pull(); }
 
 		// ---- push ----
 

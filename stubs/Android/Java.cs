@@ -5,11 +5,7 @@ using System;
 namespace Java.Lang
 {
 	/// <summary>Base of every host object (views, contexts, adapters, listeners).</summary>
-	public class Object : IDisposable
-	{
-		public void Dispose() { Dispose(true); GC.SuppressFinalize(this); }
-		protected virtual void Dispose(bool disposing) { }
-	}
+	public class Object { }
 
 	public class OutOfMemoryError : Exception { }
 }
@@ -24,7 +20,6 @@ namespace Java.IO
 		public File(File parent, string child) { path = System.IO.Path.Combine(parent.Path, child); }
 		public string Path => path;
 		public string AbsolutePath => System.IO.Path.GetFullPath(path);
-		public string Name => System.IO.Path.GetFileName(path);
 		public bool Exists() => System.IO.File.Exists(path) || System.IO.Directory.Exists(path);
 		public bool Mkdirs()
 		{

@@ -35,7 +35,6 @@ namespace Android.Net
 		Uri(string text) { this.text = text; }
 		public static Uri Parse(string uriString) => new(uriString);
 		public static Uri FromFile(Java.IO.File file) => new("file://" + file.AbsolutePath);
-		public string Scheme => text.IndexOf(':') is int i && i > 0 ? text.Substring(0, i) : null;
 		public string Path => text.StartsWith("file://") ? text.Substring(7)
 			: System.Uri.TryCreate(text, UriKind.Absolute, out var u) ? System.Uri.UnescapeDataString(u.AbsolutePath) : text;
 		public override string ToString() => text;
@@ -72,7 +71,7 @@ namespace Android.Text
 
 namespace Android.Text.Util
 {
-	[Flags] public enum MatchOptions { WebUrls = 1, EmailAddresses = 2, PhoneNumbers = 4, MapAddresses = 8, All = 15 }
+	[Flags] public enum MatchOptions { WebUrls = 1 }
 }
 
 namespace Android.Util

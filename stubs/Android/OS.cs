@@ -9,25 +9,15 @@ namespace Android.OS
 	public class Bundle : Java.Lang.Object
 	{
 		internal readonly Dictionary<string, object> Map = new();
-		T Get<T>(string key, T def) => Map.TryGetValue(key, out var v) && v is T t ? t : def;
-		public bool ContainsKey(string key) => Map.ContainsKey(key);
-		public ICollection<string> KeySet() => Map.Keys;
-		public object Get(string key) => Map.TryGetValue(key, out var v) ? v : null;
+		internal T Get<T>(string key, T def) => Map.TryGetValue(key, out var v) && v is T t ? t : def;
 		public string GetString(string key) => Get<string>(key, null);
-		public string GetString(string key, string defaultValue) => Get(key, defaultValue);
-		public int GetInt(string key, int defaultValue = 0) => Get(key, defaultValue);
-		public long GetLong(string key, long defaultValue = 0) => Get(key, defaultValue);
-		public bool GetBoolean(string key, bool defaultValue = false) => Get(key, defaultValue);
 		public void PutString(string key, string value) => Map[key] = value;
-		public void PutInt(string key, int value) => Map[key] = value;
-		public void PutLong(string key, long value) => Map[key] = value;
-		public void PutBoolean(string key, bool value) => Map[key] = value;
 		public override string ToString() => "Bundle[" + string.Join(", ", System.Linq.Enumerable.Select(Map, kv => kv.Key + "=" + kv.Value)) + "]";
 	}
 
 	public interface IBinder { }
 
-	public enum BuildVersionCodes { Froyo = 8, Gingerbread = 9, Honeycomb = 11, M = 23 }
+	public enum BuildVersionCodes { Froyo = 8, Gingerbread = 9, Honeycomb = 11 }
 
 	public static class Build
 	{

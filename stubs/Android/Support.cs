@@ -42,7 +42,7 @@ namespace Android.Support.V4.Content
 		public bool SendBroadcast(Intent intent)
 		{
 			BroadcastReceiver[] targets;
-			lock (AndroidHost.receivers) targets = AndroidHost.receivers.Where(x => x.f.Actions.Contains(intent.Action)).Select(x => x.r).ToArray();
+			lock (AndroidHost.receivers) targets = AndroidHost.receivers.Where(x => x.f.Action == intent.Action).Select(x => x.r).ToArray();
 			if (targets.Length == 0) return false;
 			AndroidHost.Post(() => { foreach (var r in targets) r.OnReceive(AndroidHost.App, intent); });
 			return true;

@@ -18,15 +18,13 @@ namespace Android.Views
 	public enum ViewStates { Visible = 0, Invisible = 4, Gone = 8 }
 	public enum WindowFeatures { NoTitle = 1 }
 	[Flags]
-	public enum SoftInput { StateUnspecified = 0, StateUnchanged = 1, StateHidden = 2, StateAlwaysHidden = 3, StateVisible = 4, StateAlwaysVisible = 5, AdjustResize = 16, AdjustPan = 32 }
-	public enum Keycode { Back = 4, Enter = 66, Menu = 82 }
+	public enum SoftInput { StateHidden = 2, StateAlwaysHidden = 3, StateVisible = 4, AdjustResize = 16, AdjustPan = 32 }
+	public enum Keycode { Back = 4, Menu = 82 }
 	public enum KeyEventActions { Down = 0, Up = 1 }
 
 	public class KeyEvent : Java.Lang.Object
 	{
-		public KeyEvent(KeyEventActions action, Keycode code) { Action = action; KeyCode = code; }
-		public KeyEventActions Action { get; }
-		public Keycode KeyCode { get; }
+		public KeyEvent(KeyEventActions action, Keycode code) { }
 	}
 
 	public class ContextThemeWrapper : ContextWrapper { }
@@ -44,7 +42,6 @@ namespace Android.Views
 		IOnLongClickListener onLongClick;
 		EventHandler click;
 		internal bool ContextMenuRegistered;
-		internal int RowType;
 
 		public View(Context context) { Context = context; }
 		public View(Context context, IAttributeSet attrs) : this(context)
@@ -52,7 +49,6 @@ namespace Android.Views
 			if (Attr(attrs, "id") is string id) Id = AppRes.Ref(id) is int v && v != 0 ? v : NoId;
 			Visibility = Attr(attrs, "visibility") switch { "gone" => ViewStates.Gone, "invisible" => ViewStates.Invisible, _ => ViewStates.Visible };
 			if (Attr(attrs, "onClick") is string m) onClick = new DeclaredClick(m);
-			if (Attr(attrs, "enabled") == "false") Enabled = false;
 		}
 		public View(Context context, IAttributeSet attrs, int defStyle) : this(context, attrs) { }
 
@@ -62,17 +58,13 @@ namespace Android.Views
 		public Context Context { get; }
 		public int Id { get; set; } = NoId;
 		public ViewStates Visibility { get; set; }
-		public bool Enabled { get; set; } = true;
-		public Java.Lang.Object Tag { get; set; }
 		public ViewGroup Parent { get; internal set; }
 		public IBinder WindowToken => null;
 		/// <summary>Host: the colour SetBackgroundColor gave.</summary>
 		public Color BackgroundColor { get; private set; }
 		public int MeasuredWidth { get; private set; }
-		public int MeasuredHeight { get; private set; }
 
 		public event EventHandler Click { add { onClick = null; click += value; } remove { click -= value; } }
-		public event EventHandler<LongClickEventArgs> LongClick;
 		public void SetOnClickListener(IOnClickListener l) { click = null; onClick = l; }
 		public void SetOnLongClickListener(IOnLongClickListener l) => onLongClick = l;
 
@@ -87,24 +79,15 @@ namespace Android.Views
 		public bool PerformLongClick()
 		{
 			if (onLongClick != null) return onLongClick.OnLongClick(this);
-			if (LongClick != null) { var e = new LongClickEventArgs(true, this); LongClick(this, e); return e.Handled; }
 			if (ContextMenuRegistered && Context is App.Activity a) { a.OpenContextMenu(this); return true; }
 			return false;
 		}
 
 		public bool RequestFocus() => true;
 		public void SetBackgroundColor(Color color) => BackgroundColor = color;
-		public bool Post(Action action) { AndroidHost.Post(action); return true; }
-		public bool PostDelayed(Action action, long delayMillis)
-		{
-			var loop = AndroidHost.Loop;
-			loop.OperationStarted();
-			Task.Delay(TimeSpan.FromMilliseconds(delayMillis)).ContinueWith(_ => { loop.Post(s => action(), null); loop.OperationCompleted(); });
-			return true;
-		}
 
 		protected virtual void OnMeasure(int widthMeasureSpec, int heightMeasureSpec) => SetMeasuredDimension(0, 0);
-		protected void SetMeasuredDimension(int measuredWidth, int measuredHeight) { MeasuredWidth = measuredWidth; MeasuredHeight = measuredHeight; }
+		protected void SetMeasuredDimension(int measuredWidth, int measuredHeight) => MeasuredWidth = measuredWidth;
 		protected virtual void OnDetachedFromWindow() { }
 
 		public View FindViewById(int id) => Find(id);
@@ -114,13 +97,6 @@ namespace Android.Views
 
 		public interface IOnClickListener { void OnClick(View v); }
 		public interface IOnLongClickListener { bool OnLongClick(View v); }
-
-		public class LongClickEventArgs : EventArgs
-		{
-			public LongClickEventArgs(bool handled, View v) { Handled = handled; View = v; }
-			public bool Handled { get; set; }
-			public View View { get; }
-		}
 
 		/// <summary>android:onClick="M": the public method M(View) of the view's context.</summary>
 		sealed class DeclaredClick : Java.Lang.Object, IOnClickListener
@@ -165,10 +141,8 @@ namespace Android.Views
 	{
 		static readonly Dictionary<string, Type> types = new();
 		internal LayoutInflater(Context context) { Context = context; }
-		public static LayoutInflater From(Context context) => new(context);
 		public Context Context { get; }
 
-		public View Inflate(int resource, ViewGroup root) => Inflate(resource, root, root != null);
 		public View Inflate(int resource, ViewGroup root, bool attachToRoot)
 		{
 			var name = AppRes.Name("Layout", resource) ?? throw new InflateException($"no Resource.Layout field has the value {resource}");
@@ -253,39 +227,28 @@ namespace Android.Views
 	public interface IMenuItem
 	{
 		int ItemId { get; }
-		int GroupId { get; }
-		int Order { get; }
 		IContextMenuContextMenuInfo MenuInfo { get; }
 	}
 
-	public interface IMenu
-	{
-		IMenuItem Add(string title);
-		IMenuItem Add(int groupId, int itemId, int order, string title);
-	}
-
-	public interface IContextMenu : IMenu { IContextMenu SetHeaderTitle(string title); }
+	public interface IMenu { IMenuItem Add(int groupId, int itemId, int order, string title); }
+	public interface IContextMenu : IMenu { }
 
 	sealed class ContextMenu : Java.Lang.Object, IContextMenu
 	{
 		internal readonly List<MenuItem> Items = new();
-		internal string Header;
 		readonly IContextMenuContextMenuInfo info;
 		public ContextMenu(IContextMenuContextMenuInfo info) { this.info = info; }
-		public IMenuItem Add(string title) => Add(0, 0, 0, title);
 		public IMenuItem Add(int groupId, int itemId, int order, string title)
 		{
-			var item = new MenuItem { GroupId = groupId, ItemId = itemId, Order = order, Title = title, MenuInfo = info };
+			var item = new MenuItem { ItemId = itemId, Order = order, Title = title, MenuInfo = info };
 			Items.Insert(Items.Count(i => i.Order <= order), item);
 			return item;
 		}
-		public IContextMenu SetHeaderTitle(string title) { Header = title; return this; }
 
 		internal sealed class MenuItem : Java.Lang.Object, IMenuItem
 		{
 			public int ItemId { get; set; }
-			public int GroupId { get; set; }
-			public int Order { get; set; }
+			public int Order;
 			public string Title;
 			public IContextMenuContextMenuInfo MenuInfo { get; set; }
 		}
@@ -294,9 +257,9 @@ namespace Android.Views
 
 namespace Android.Views.InputMethods
 {
-	[Flags] public enum ShowFlags { Implicit = 1, Forced = 2 }
-	[Flags] public enum HideSoftInputFlags { None = 0, ImplicitOnly = 1, NotAlways = 2 }
-	public enum ImeAction { Unspecified = 0, None = 1, Go = 2, Search = 3, Send = 4, Next = 5, Done = 6 }
+	[Flags] public enum ShowFlags { Forced = 2 }
+	[Flags] public enum HideSoftInputFlags { None = 0, ImplicitOnly = 1 }
+	public enum ImeAction { Search = 3 }
 
 	/// <summary>There is no keyboard: every call is a no-op.</summary>
 	public class InputMethodManager : Java.Lang.Object

@@ -23,8 +23,7 @@ namespace Android.Widget
 			Hint = AppRes.Text(Attr(attrs, "hint"));
 			if (int.TryParse(Attr(attrs, "maxLines"), out var n)) MaxLines = n;
 			if (Attr(attrs, "textStyle")?.Contains("bold") == true) Typeface = Typeface.Create(null, TypefaceStyle.Bold);
-			foreach (var k in (Attr(attrs, "autoLink") ?? "").Split('|'))
-				AutoLinkMask |= k switch { "web" => MatchOptions.WebUrls, "email" => MatchOptions.EmailAddresses, "phone" => MatchOptions.PhoneNumbers, "all" => MatchOptions.All, _ => 0 };
+			if (Attr(attrs, "autoLink") is string link && (link.Contains("web") || link.Contains("all"))) AutoLinkMask = MatchOptions.WebUrls;
 		}
 		public TextView(Context context, IAttributeSet attrs, int defStyle) : this(context, attrs) { }
 
@@ -34,7 +33,7 @@ namespace Android.Widget
 		public int MaxLines { get; private set; } = int.MaxValue;
 		public void SetMaxLines(int maxLines) => MaxLines = maxLines;
 		public MatchOptions AutoLinkMask { get; set; }
-		public Typeface Typeface { get; set; }
+		public Typeface Typeface { get; private set; }
 		public void SetTypeface(Typeface tf, [GeneratedEnum] TypefaceStyle style) => Typeface = Typeface.Create(tf, style);
 		/// <summary>Host: the text is drawn bold.</summary>
 		public bool IsBold => Typeface != null && Typeface.Style.HasFlag(TypefaceStyle.Bold);
@@ -124,7 +123,6 @@ namespace Android.Widget
 	{
 		int Count { get; }
 		long GetItemId(int position);
-		int GetItemViewType(int position);
 		View GetView(int position, View convertView, ViewGroup parent);
 	}
 
@@ -135,8 +133,6 @@ namespace Android.Widget
 		public abstract Java.Lang.Object GetItem(int position);
 		public abstract long GetItemId(int position);
 		public abstract View GetView(int position, View convertView, ViewGroup parent);
-		public virtual int GetItemViewType(int position) => 0;
-		public virtual int ViewTypeCount => 1;
 		public void NotifyDataSetChanged() => Changed?.Invoke();
 	}
 
@@ -201,7 +197,6 @@ namespace Android.Widget
 	public abstract class AbsListView : AdapterView
 	{
 		IListAdapter adapter;
-		IOnScrollListener scrollListener;
 		bool layoutPending;
 		protected AbsListView(Context context) : base(context) { }
 		protected AbsListView(Context context, IAttributeSet attrs) : base(context, attrs) { }
@@ -209,7 +204,6 @@ namespace Android.Widget
 		public bool ScrollingCacheEnabled { get; set; }
 		public event EventHandler<ScrollEventArgs> Scroll;
 		public event EventHandler<ScrollStateChangedEventArgs> ScrollStateChanged;
-		public void SetOnScrollListener(IOnScrollListener l) => scrollListener = l;
 
 		public override IListAdapter Adapter
 		{
@@ -225,12 +219,6 @@ namespace Android.Widget
 		}
 
 		public void SetSelection(int position) { First = position; RequestLayout(); }
-		public void SmoothScrollToPosition(int position)
-		{
-			if (position < First) First = position;
-			else if (position >= First + AndroidHost.ListWindow) First = position - AndroidHost.ListWindow + 1;
-			RequestLayout();
-		}
 
 		void RequestLayout()
 		{
@@ -248,17 +236,12 @@ namespace Android.Widget
 			var rows = new List<View>();
 			for (int i = 0; i < Math.Min(window, count - First); i++)
 			{
-				int type = adapter.GetItemViewType(First + i);
-				var convert = i < old.Count && old[i].RowType == type ? old[i] : null;
-				var row = adapter.GetView(First + i, convert, this);
-				row.RowType = type;
-				rows.Add(row);
+				rows.Add(adapter.GetView(First + i, i < old.Count ? old[i] : null, this));
 			}
 			Children.Clear();
 			foreach (var v in old.Where(v => !rows.Contains(v))) { v.Parent = null; v.Detach(); }
 			foreach (var r in rows) { r.Parent?.Children.Remove(r); Children.Add(r); r.Parent = this; }
 			Scroll?.Invoke(this, new ScrollEventArgs(this, First, rows.Count, count));
-			scrollListener?.OnScroll(this, First, rows.Count, count);
 		}
 
 		internal void EnsureLayout() { if (layoutPending) Layout(); }
@@ -273,17 +256,7 @@ namespace Android.Widget
 			StateChanged(ScrollState.Idle);
 		}
 
-		void StateChanged(ScrollState s)
-		{
-			ScrollStateChanged?.Invoke(this, new ScrollStateChangedEventArgs(this, s));
-			scrollListener?.OnScrollStateChanged(this, s);
-		}
-
-		public interface IOnScrollListener
-		{
-			void OnScroll(AbsListView view, int firstVisibleItem, int visibleItemCount, int totalItemCount);
-			void OnScrollStateChanged(AbsListView view, [GeneratedEnum] ScrollState scrollState);
-		}
+		void StateChanged(ScrollState s) => ScrollStateChanged?.Invoke(this, new ScrollStateChangedEventArgs(this, s));
 
 		public class ScrollEventArgs : EventArgs
 		{
