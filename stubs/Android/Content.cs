@@ -67,8 +67,6 @@ namespace Android.Content
 		public string Type { get; set; }
 		public ActivityFlags Flags { get; set; }
 		public Bundle Extras => extras;
-		/// <summary>Host: the activity class this intent names, if any.</summary>
-		public Type ComponentType => Component;
 
 		public Intent SetData(Android.Net.Uri data) { Data = data; return this; }
 		public Intent SetType(string type) { Type = type; return this; }
