@@ -39,10 +39,15 @@
 //   void DeliverPush(Type serviceType, IDictionary<string,string> data)   GcmListenerService.
 //   void RefreshToken(Type serviceType)   InstanceIDListenerService.OnTokenRefresh (new token).
 //   string ResourceName(int id)        "kind/name" of an app resource id (e.g. "drawable/follow").
+// The host acts through the views themselves (View.PerformClick / PerformLongClick, TextView.Text,
+// TextView.OnEditorAction) and reads host-only fields: TextView.IsBold, CurrentTextColor,
+// View.BackgroundColor, ImageView.Bitmap / DrawableId, Dialog.Title / Message / Items,
+// Notification fields, PendingIntent.Intent, PullToRefresharp ListView.Refreshing.
+// Every host call installs the main loop on the calling thread; don't block that thread on async
+// work that captured it (e.g. stopping an in-process server there: use Task.Run).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -110,7 +115,6 @@ namespace Android.Runtime
 		internal static readonly List<(BroadcastReceiver r, IntentFilter f)> receivers = new();
 		static (Intent intent, Activity caller, int code)? pick;
 		internal static int TokenGeneration;
-		static bool loaded;
 
 		static long httpActive;
 		static readonly System.Diagnostics.Metrics.MeterListener http = new();
@@ -135,7 +139,6 @@ namespace Android.Runtime
 
 		static void LoadSettings()
 		{
-			loaded = true;
 			DataDir = Path.GetFullPath(Env("ANDROID_DATA_DIR", "android-data"));
 			Language = Env("ANDROID_LANGUAGE", "en");
 			Country = Env("ANDROID_COUNTRY", "US");
@@ -165,7 +168,7 @@ namespace Android.Runtime
 			lock (toasts) toasts.Clear();
 			lock (intents) intents.Clear();
 			lock (notifications) notifications.Clear();
-			receivers.Clear();
+			lock (receivers) receivers.Clear();
 			pick = null;
 			AppAssembly = null;
 			BackupDataChangedCount = 0; TokenGeneration = 0; Clipboard = null;
@@ -318,8 +321,11 @@ namespace Android.Runtime
 			var (_, caller, code) = pick.Value;
 			pick = null;
 			var data = path == null ? null : new Intent().SetData(Android.Net.Uri.FromFile(new Java.IO.File(Path.GetFullPath(path))));
-			caller.DoResult(code, path == null ? Result.Canceled : Result.Ok, data);
-			if (caller == CurrentActivity) caller.DoResume();
+			Post(() =>
+			{
+				caller.DoResult(code, path == null ? Result.Canceled : Result.Ok, data);
+				if (caller == CurrentActivity) caller.DoResume();
+			});
 		}
 
 		// ---- dialogs ----
