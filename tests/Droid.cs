@@ -35,16 +35,17 @@ namespace OtakusRoom.Tests
 		}
 
 		// a started device with its controller, registered with the server
-		public static OtakuController SignIn(string androidId = null)
+		public static OtakuController SignIn(string language = "en", string androidId = null)
 		{
-			var controller = new OtakuController(Start("en", "US", androidId));
+			var controller = new OtakuController(Start(language, language == "en" ? "US" : language.ToUpper(), androidId));
 			Assert.True(Wait(controller.Loading()) > 0);
 			return controller;
 		}
 
 		public static string DataDir { get; private set; }
 
-		public static PCLControllerAndroid Start(string language = "en", string country = "US", string androidId = null)
+		// a new device: its own data folder and Android id
+		public static void NewDevice(string language = "en", string country = "US", string androidId = null)
 		{
 			Environment.SetEnvironmentVariable("ANDROID_ID", androidId ?? Guid.NewGuid().ToString("N").Substring(0, 16));
 			DataDir = Path.Combine(root, Guid.NewGuid().ToString("N"));
@@ -52,6 +53,11 @@ namespace OtakusRoom.Tests
 			Environment.SetEnvironmentVariable("ANDROID_LANGUAGE", language);
 			Environment.SetEnvironmentVariable("ANDROID_COUNTRY", country);
 			AndroidHost.Reset();
+		}
+
+		public static PCLControllerAndroid Start(string language = "en", string country = "US", string androidId = null)
+		{
+			NewDevice(language, country, androidId);
 			var activity = (PCLControllerAndroid)AndroidHost.Start(typeof(PCLControllerAndroid));
 			AndroidHost.RunUntilIdle();
 			if (PCLLocal.localTable.Count == 0)

@@ -66,7 +66,7 @@ namespace OtakusRoom.Tests
 		{
 			using (var server = Droid.Server())
 			{
-				var controller = Droid.SignIn("a1b2c3d4e5f60718");
+				var controller = Droid.SignIn("en", "a1b2c3d4e5f60718");
 				var userNo = controller.GetSavedUserNo();
 				var deviceId = controller.GetSavedDeviceId();
 				Assert.Equal(userNo, Droid.Wait(new OtakuController(AndroidHost.CurrentActivity as PCLControllerAndroid).Loading()));
@@ -74,7 +74,7 @@ namespace OtakusRoom.Tests
 				Assert.Equal(deviceId, server.Devices[AndroidHost.AndroidId]);
 
 				// the preferences are wiped: the device id comes back from the Android id
-				var again = Droid.SignIn("a1b2c3d4e5f60718");
+				var again = Droid.SignIn("en", "a1b2c3d4e5f60718");
 				Assert.Equal(deviceId, again.GetSavedDeviceId());
 			}
 		}
@@ -214,7 +214,7 @@ namespace OtakusRoom.Tests
 				OtakuController.Follow(2198);
 				var followed = Droid.Wait(replier.LoadFollowTimelineList());
 				Assert.Equal(boardNo, followed.Single(c => c.RoomNo == 2198).BoardNo);
-				Assert.Equal(1, followed.Single(c => c.RoomNo == 2198).FileNameList.Count);
+				Assert.Single(followed.Single(c => c.RoomNo == 2198).FileNameList);
 			}
 		}
 	}

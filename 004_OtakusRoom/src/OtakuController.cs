@@ -460,6 +460,7 @@ namespace OtakusRoom
 				result.LikeCount = 0;
 				result.CreatedDate = toDateTime1970;
 				result.FileNameList = new List<string>();
+				result.MessageText = string.Empty;
 				return new List<OtakuContent>() { result };
 			}
 
@@ -499,6 +500,7 @@ namespace OtakusRoom
 				result.LikeCount = 0;
 				result.CreatedDate = toDateTime1970;
 				result.FileNameList = new List<string>();
+				result.MessageText = string.Empty;
 				return new List<OtakuContent>() { result };
 			}
 
