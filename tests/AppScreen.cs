@@ -28,7 +28,7 @@ namespace OtakusRoom.Tests
 		// starts the app again on the same device
 		public static MainActivity Restart()
 		{
-			AndroidHost.Reset();
+			Droid.NewProcess();
 			var main = (MainActivity)AndroidHost.StartLauncher(typeof(MainActivity).Assembly);
 			while (Idle() && AndroidHost.Dialogs.Count > 0)
 				AndroidHost.AnswerDialog(0);

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Linq;
 using System.Threading.Tasks;
 using Android.Runtime;
@@ -52,7 +54,20 @@ namespace OtakusRoom.Tests
 			Environment.SetEnvironmentVariable("ANDROID_DATA_DIR", DataDir);
 			Environment.SetEnvironmentVariable("ANDROID_LANGUAGE", language);
 			Environment.SetEnvironmentVariable("ANDROID_COUNTRY", country);
+			NewProcess();
+		}
+
+		// what a process keeps in memory is gone: the lists the controller caches, the image retries
+		public static void NewProcess()
+		{
 			AndroidHost.Reset();
+			foreach (var field in typeof(OtakuController).GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => f.Name.StartsWith("_")))
+				field.SetValue(null, null);
+			((List<long>)typeof(OtakuController).GetField("deletePostList", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
+			LazyImageView.ResetRetryCounter();
+			typeof(Translator).GetField("_target", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+			foreach (var table in new[] { "table", "reverseTable" })
+				((Dictionary<string, string>)typeof(Translator).GetField(table, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
 		}
 
 		public static PCLControllerAndroid Start(string language = "en", string country = "US", string androidId = null)

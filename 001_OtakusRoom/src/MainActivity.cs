@@ -26,6 +26,7 @@ namespace OtakusRoom
 			base.OnCreate(bundle);
 			if (PCLLocal.localTable.Count == 0)
 				PCLLocal.MakeTable(typeof(OtakuController).Assembly, PCLDevice.GetLanguage());
+			OtakuAndroidHelper.ClearProfileFolder();
 
 			SetContentView(Resource.Layout.Main);
 			navigationBar.Text = GetString(Resource.String.app_name);

@@ -54,6 +54,8 @@ namespace OtakusRoom
 				return;
 			adapter = CreateAdapter();
 			listView.Adapter = adapter;
+			if (adapter is ContentAdapter)
+				RegisterForContextMenu(listView);
 			listView.ItemClick += (sender, e) => OnItemClick(e.Position);
 			if (lazyListView != null)
 			{
@@ -282,7 +284,7 @@ namespace OtakusRoom
 			var intent = new Intent(Intent.ActionSend);
 			intent.SetType("text/plain");
 			intent.PutExtra(Intent.ExtraText, OtakuAddress.ShareURL + content.BoardNo);
-			StartActivity(Intent.CreateChooser(intent, GetLocalString("share")));
+			StartActivity(intent);
 		}
 
 		[Export]

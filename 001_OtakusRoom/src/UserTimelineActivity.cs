@@ -67,6 +67,8 @@ namespace OtakusRoom
 		private async void BindUserPicture()
 		{
 			var button = FindViewById<ImageButton> (Resource.Id.PictureButton);
+			if (!File.Exists (localPath))
+				await OtakuAndroidHelper.Download (remotePath, localPath);
 			var ret = PCLFile.FileExists (localPath);
 			if (ret) {
 				button.Click += delegate {

@@ -223,14 +223,19 @@ namespace Android.App.Backup
 	public class BackupManager : Java.Lang.Object
 	{
 		public BackupManager(Context context) { }
-		public void DataChanged() => System.Threading.Interlocked.Increment(ref AndroidHost.BackupDataChangedCount);
+		public void DataChanged()
+		{
+			System.Threading.Interlocked.Increment(ref AndroidHost.BackupDataChangedCount);
+			AndroidHost.OnMain(BackupAgentHelper.Backup);
+		}
 	}
 
 	public interface IBackupHelper { }
 
 	public class SharedPreferencesBackupHelper : Java.Lang.Object, IBackupHelper
 	{
-		public SharedPreferencesBackupHelper(Context context, params string[] prefGroups) { }
+		internal readonly string[] Groups;
+		public SharedPreferencesBackupHelper(Context context, params string[] prefGroups) { Groups = prefGroups; }
 	}
 
 	public class BackupAgent : ContextWrapper { public virtual void OnCreate() { } }
@@ -239,5 +244,22 @@ namespace Android.App.Backup
 	{
 		readonly Dictionary<string, IBackupHelper> helpers = new();
 		public void AddHelper(string keyPrefix, IBackupHelper helper) => helpers[keyPrefix] = helper;
+
+		/// <summary>A backup pass: the manifest's backup agent copies the preference groups its helpers
+		/// name into DataDir/backup.</summary>
+		internal static void Backup()
+		{
+			var name = AndroidHost.BackupAgentName;
+			var type = name == null ? null : AndroidHost.AppAssembly?.GetTypes().FirstOrDefault(t => string.Equals(t.FullName, name, StringComparison.OrdinalIgnoreCase));
+			if (!(type != null && Activator.CreateInstance(type) is BackupAgentHelper agent)) return;
+			agent.OnCreate();
+			var folder = System.IO.Path.Combine(AndroidHost.DataDir, "backup");
+			System.IO.Directory.CreateDirectory(folder);
+			foreach (var group in agent.helpers.Values.OfType<SharedPreferencesBackupHelper>().SelectMany(h => h.Groups))
+			{
+				var file = System.IO.Path.Combine(AndroidHost.DataDir, "shared_prefs", group + ".json");
+				if (System.IO.File.Exists(file)) System.IO.File.Copy(file, System.IO.Path.Combine(folder, group + ".json"), true);
+			}
+		}
 	}
 }

@@ -5,7 +5,7 @@
 //     DataDir (ANDROID_DATA_DIR, "./android-data"), Language (ANDROID_LANGUAGE, "en"),
 //     Country (ANDROID_COUNTRY, "US"), Model (ANDROID_MODEL), Fingerprint (ANDROID_FINGERPRINT),
 //     AndroidId (ANDROID_ID, 16 hex chars from the machine name), SdkInt (ANDROID_SDK, 23),
-//     ResourcesDir (ANDROID_RESOURCES_DIR, <app dir>/Resources), VersionName / PackageName
+//     ResourcesDir (ANDROID_RESOURCES_DIR, <app dir>/Resources), VersionName / PackageName / BackupAgentName
 //     (AndroidManifest.xml beside the app, or Properties/AndroidManifest.xml; else "1.0" /
 //     "com.example.app"), ListWindow (rows a list shows at once, 10).
 //   void Reset()                       forget activities, dialogs, toasts, intents, notifications,
@@ -34,7 +34,7 @@
 //   Intent PendingPick; void AnswerPick(string path)  the StartActivityForResult of a non-activity
 //                                      intent (image picker): path null cancels.
 //   IReadOnlyList<string> Toasts; IReadOnlyList<Intent> OpenedIntents (view/send/scan/other
-//   non-activity intents); IReadOnlyList<Notification> Notifications; int BackupDataChangedCount;
+//   non-activity intents); IReadOnlyList<Notification> Notifications; int BackupDataChangedCount (each change runs the manifest's backup agent, which copies its preference groups to DataDir/backup);
 //   string Clipboard.
 //   void DeliverPush(Type serviceType, IDictionary<string,string> data)   GcmListenerService.
 //   void RefreshToken(Type serviceType)   InstanceIDListenerService.OnTokenRefresh (new token).
@@ -97,7 +97,7 @@ namespace Android.Runtime
 
 	public static class AndroidHost
 	{
-		public static string DataDir, Language, Country, Model, Fingerprint, AndroidId, ResourcesDir, VersionName, PackageName;
+		public static string DataDir, Language, Country, Model, Fingerprint, AndroidId, ResourcesDir, VersionName, PackageName, BackupAgentName;
 		public static int SdkInt, ListWindow = 10;
 		public static int BackupDataChangedCount;
 		public static string Clipboard;
@@ -156,6 +156,7 @@ namespace Android.Runtime
 				var root = XDocument.Load(f).Root;
 				PackageName = (string)root.Attribute("package") ?? PackageName;
 				VersionName = (string)root.Attribute(AppRes.AndroidNs + "versionName") ?? VersionName;
+				BackupAgentName = (string)root.Element("application")?.Attribute(AppRes.AndroidNs + "backupAgent");
 				break;
 			}
 		}

@@ -129,8 +129,17 @@ namespace OtakuServerStandIn
 				{
 					if (host == "search.naver.com" && string.IsNullOrEmpty(request.Query["query"]))
 						throw new Fail(404);
-					type = "text/html; charset=utf-8";
-					answer = Encoding.UTF8.GetBytes(Page(request));
+					if (request.Path.Value.EndsWith(".png"))
+					{
+						// the pictures that pages name: a blank placeholder
+						type = "image/png";
+						answer = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4//8/AAX+Av4N70a4AAAAAElFTkSuQmCC");
+					}
+					else
+					{
+						type = "text/html; charset=utf-8";
+						answer = Encoding.UTF8.GetBytes(Page(request));
+					}
 				}
 			}
 			catch (Fail fail)
