@@ -172,7 +172,7 @@ namespace Android.Runtime
 			lock (receivers) receivers.Clear();
 			pick = null;
 			AppAssembly = null;
-			BackupDataChangedCount = 0; TokenGeneration = 0; Clipboard = null;
+			BackupDataChangedCount = 0; Clipboard = null; // a refreshed GCM token stays refreshed
 			Prefs.Forget();
 			AppRes.Forget();
 			LoadSettings();
