@@ -127,8 +127,6 @@ namespace OtakuServerStandIn
 				}
 				else
 				{
-					if (host == "search.naver.com" && string.IsNullOrEmpty(request.Query["query"]))
-						throw new Fail(404);
 					if (request.Path.Value.EndsWith(".png"))
 					{
 						// the pictures that pages name: a blank placeholder
@@ -137,6 +135,8 @@ namespace OtakuServerStandIn
 					}
 					else
 					{
+						if (host == "search.naver.com" && string.IsNullOrEmpty(request.Query["query"]))
+							throw new Fail(404);
 						type = "text/html; charset=utf-8";
 						answer = Encoding.UTF8.GetBytes(Page(request));
 					}
