@@ -22,8 +22,7 @@ namespace OtakusRoom.Tests
 			foreach (var text in texts)
 				Assert.True(Droid.Wait(other.MakeContent(text, new List<string>())) > 0);
 			Launch();
-			TapText("Search rooms");
-			TapText("Operators");
+			EnterOperators();
 			return other;
 		}
 
@@ -99,11 +98,8 @@ namespace OtakusRoom.Tests
 			{
 				var other = Droid.SignIn();
 				Launch();
-				TapText("Search rooms");
-				TapText("Operators");
-				Tap(Resource.Id.RightButton);
-				Type("my post");
-				Tap(Resource.Id.RightButton);
+				EnterOperators();
+				WritePost("my post");
 				var me = server.Contents.Single().WriterNo;
 
 				Assert.Equal(PCLLocal.GetString("mute_board"), Menu(0, 0).Split('|')[0]);
@@ -113,8 +109,7 @@ namespace OtakusRoom.Tests
 				Assert.DoesNotContain(server.Histories, h => h.UserNo == me);
 
 				Restart();
-				TapText("Search rooms");
-				TapText("Operators");
+				EnterOperators();
 				Assert.Equal(PCLLocal.GetString("unmute_board"), Menu(0, 0).Split('|')[0]);
 				Assert.Empty(server.Users[me].MutedBoards);
 			}
@@ -134,8 +129,7 @@ namespace OtakusRoom.Tests
 				Droid.Wait(third.MakeReply(boardNo, other.GetSavedUserNo(), new List<int>(), "reply b", null));
 				Droid.Wait(other.MakeReply(boardNo, other.GetSavedUserNo(), new List<int>(), "reply c", null));
 				Launch();
-				TapText("Search rooms");
-				TapText("Operators");
+				EnterOperators();
 				Assert.Equal(3, Rows);
 
 				Menu(0, 1);
@@ -158,8 +152,7 @@ namespace OtakusRoom.Tests
 				Tap(Resource.Id.RightButton);
 				Assert.Equal(PCLLocal.GetString("confirm_reset_reported"), Answer(0));
 				Back();
-				TapText("Search rooms");
-				TapText("Operators");
+				EnterOperators();
 				Assert.Equal(3, Rows);
 			}
 		}
@@ -170,11 +163,8 @@ namespace OtakusRoom.Tests
 			using (var server = Droid.Server())
 			{
 				Launch();
-				TapText("Search rooms");
-				TapText("Operators");
-				Tap(Resource.Id.RightButton);
-				Type("going soon");
-				Tap(Resource.Id.RightButton);
+				EnterOperators();
+				WritePost("going soon");
 
 				Item(0);
 				Type("my reply");

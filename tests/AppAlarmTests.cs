@@ -29,11 +29,8 @@ namespace OtakusRoom.Tests
 			{
 				var other = Droid.SignIn();
 				Launch();
-				TapText("Search rooms");
-				TapText("Operators");
-				Tap(Resource.Id.RightButton);
-				Type("tell me");
-				Tap(Resource.Id.RightButton);
+				EnterOperators();
+				WritePost("tell me");
 				Back();
 				Back();
 				var post = server.Contents.Single();
@@ -84,11 +81,8 @@ namespace OtakusRoom.Tests
 			{
 				var other = Droid.SignIn();
 				Launch();
-				TapText("Search rooms");
-				TapText("Operators");
-				Tap(Resource.Id.RightButton);
-				Type("ping me");
-				Tap(Resource.Id.RightButton);
+				EnterOperators();
+				WritePost("ping me");
 				var post = server.Contents.Single();
 				Droid.Wait(other.MakeReply(post.BoardNo, post.WriterNo, new List<int>(), "pong", null));
 

@@ -139,8 +139,7 @@ namespace OtakusRoom.Tests
 				Write(other, 2198, "운영자", Enumerable.Range(1, 25).Select(i => "post " + i).ToArray());
 
 				Launch();
-				TapText("Search rooms");
-				TapText("Operators");
+				EnterOperators();
 				Assert.Equal(ViewStates.Gone, View<TextView>(Resource.Id.EmptyRoom).Visibility);
 				Assert.Equal(20, Rows);
 				ScrollToEnd();

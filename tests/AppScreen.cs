@@ -35,6 +35,22 @@ namespace OtakusRoom.Tests
 			return main;
 		}
 
+		// from the main screen: search, then the operators' room
+		public static void EnterOperators()
+		{
+			TapText("Search rooms");
+			TapText("Operators");
+			Assert.IsType<RoomActivity>(Current);
+		}
+
+		// from a room: write a post and upload it
+		public static void WritePost(string text)
+		{
+			Tap(Resource.Id.RightButton);
+			Type(text);
+			Tap(Resource.Id.RightButton);
+		}
+
 		public static bool Idle()
 		{
 			return AndroidHost.RunUntilIdle();

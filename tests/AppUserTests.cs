@@ -95,8 +95,7 @@ namespace OtakusRoom.Tests
 				Droid.Wait(silent.MakeContent("no picture of me", new List<string>()));
 
 				Launch();
-				TapText("Search rooms");
-				TapText("Operators");
+				EnterOperators();
 				Assert.Null(Row(0).FindViewById<LazyImageView>(Resource.Id.WriterPicture).Bitmap);
 				Assert.False(Row(0).FindViewById<LazyImageView>(Resource.Id.WriterPicture).NeedToLazyLoading());
 				var post = Row(1);

@@ -12,13 +12,6 @@ namespace OtakusRoom.Tests
 	// Writing, editing and replying, from the app's own screens.
 	public class AppWriteTests
 	{
-		static void EnterOperators()
-		{
-			TapText("Search rooms");
-			TapText("Operators");
-			Assert.IsType<RoomActivity>(Current);
-		}
-
 		[Fact]
 		public void WriteTextPictureAndLinkPostsAndKeepTheDraft()
 		{
@@ -63,9 +56,7 @@ namespace OtakusRoom.Tests
 			{
 				Launch();
 				EnterOperators();
-				Tap(Resource.Id.RightButton);
-				Type("frist post");
-				Tap(Resource.Id.RightButton);
+				WritePost("frist post");
 
 				Item(0);
 				Assert.IsType<ShowActivity>(Current);
