@@ -26,6 +26,12 @@ namespace OtakusRoom.Tests
 			return other;
 		}
 
+		// the "..." button of a reply row
+		static void ReplyMenu(int row)
+		{
+			Row(row).FindViewById<ViewGroup>(Resource.Id.ReplyCell).GetChildAt(6).PerformClick();
+		}
+
 		static string Menu(int row, int item)
 		{
 			Current.OpenContextMenu(Row(row));
@@ -136,10 +142,10 @@ namespace OtakusRoom.Tests
 				Assert.Equal(new[] { "post two", "post one" }, Enumerable.Range(0, Rows).Select(i => RowText(i, Resource.Id.ContentText)));
 				Item(1);
 				Assert.Equal(4, Rows);
-				Row(1).FindViewById<ViewGroup>(Resource.Id.ReplyCell).GetChildAt(6).PerformClick();
+				ReplyMenu(1);
 				Answer(0);
 				Assert.Equal(new[] { "reply b", "reply c" }, Enumerable.Range(1, Rows - 1).Select(i => RowText(i, Resource.Id.ContentText)));
-				Row(1).FindViewById<ViewGroup>(Resource.Id.ReplyCell).GetChildAt(6).PerformClick();
+				ReplyMenu(1);
 				Answer(1);
 				Assert.Equal(new[] { "reply c" }, Enumerable.Range(1, Rows - 1).Select(i => RowText(i, Resource.Id.ContentText)));
 				Back();
@@ -170,11 +176,11 @@ namespace OtakusRoom.Tests
 				Type("my reply");
 				Tap(Resource.Id.upload);
 				Assert.Equal(2, Rows);
-				Row(1).FindViewById<ViewGroup>(Resource.Id.ReplyCell).GetChildAt(6).PerformClick();
+				ReplyMenu(1);
 				Answer(0);
 				Assert.Equal(PCLLocal.GetString("confirm_delete"), Answer(1));
 				Assert.Equal(2, Rows);
-				Row(1).FindViewById<ViewGroup>(Resource.Id.ReplyCell).GetChildAt(6).PerformClick();
+				ReplyMenu(1);
 				Answer(0);
 				Answer(0);
 				Assert.Equal(1, Rows);
@@ -198,14 +204,13 @@ namespace OtakusRoom.Tests
 				var other = OthersPost("hello");
 				Droid.Wait(other.MakeReply(server.Contents[0].BoardNo, other.GetSavedUserNo(), new List<int>(), "good morning", null));
 				Item(0);
-				var report = Row(1).FindViewById<ViewGroup>(Resource.Id.ReplyCell).GetChildAt(6);
-				report.PerformClick();
+				ReplyMenu(1);
 				Assert.Equal(PCLLocal.GetString("translate"), Answer(3).Split('|')[3]);
 				Assert.Equal("[en] good morning", RowText(1, Resource.Id.ContentText));
-				Row(1).FindViewById<ViewGroup>(Resource.Id.ReplyCell).GetChildAt(6).PerformClick();
+				ReplyMenu(1);
 				Answer(3);
 				Assert.Equal("good morning", RowText(1, Resource.Id.ContentText));
-				Row(1).FindViewById<ViewGroup>(Resource.Id.ReplyCell).GetChildAt(6).PerformClick();
+				ReplyMenu(1);
 				Answer(2);
 				Assert.Equal("good morning", AndroidHost.Clipboard);
 			}
