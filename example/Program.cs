@@ -15,7 +15,8 @@ namespace OtakusRoom.Example
 	static class Program
 	{
 		const string Help = "commands: tap <id|text> [row], hold <id|text> [row], type <id> <text>, enter <id>, item <row>, menu <row>, answer <n>, pick <file>, push <json>, token, notification, back, menukey, scroll, pull, quit";
-		static int toastsShown, intentsShown, notificationsShown;
+		static int toastsShown, intentsShown;
+		static readonly HashSet<object> notificationsShown = new HashSet<object>(ReferenceEqualityComparer.Instance);
 
 		static void Main()
 		{
@@ -161,10 +162,9 @@ namespace OtakusRoom.Example
 			foreach (var intent in intents.Skip(intentsShown))
 				Console.WriteLine("  opened: " + intent);
 			intentsShown = intents.Count;
-			var notifications = AndroidHost.Notifications;
-			foreach (var notification in notifications.Skip(notificationsShown))
-				Console.WriteLine("  notification: " + notification);
-			notificationsShown = notifications.Count;
+			foreach (var notification in AndroidHost.Notifications)
+				if (notificationsShown.Add(notification))
+					Console.WriteLine("  notification: " + notification);
 		}
 	}
 }

@@ -203,6 +203,7 @@ namespace OtakusRoom.Tests
 			{
 				var other = OthersPost("hello");
 				Droid.Wait(other.MakeReply(server.Contents[0].BoardNo, other.GetSavedUserNo(), new List<int>(), "good morning", null));
+				Droid.Wait(other.MakeReply(server.Contents[0].BoardNo, other.GetSavedUserNo(), new List<int>(), "good night", null));
 				Item(0);
 				ReplyMenu(1);
 				Assert.Equal(PCLLocal.GetString("translate"), Answer(3).Split('|')[3]);
@@ -213,6 +214,14 @@ namespace OtakusRoom.Tests
 				ReplyMenu(1);
 				Answer(2);
 				Assert.Equal("good morning", AndroidHost.Clipboard);
+
+				// the translator is down: the reply stays as it was and the request failure shows
+				server.Stop();
+				ReplyMenu(2);
+				Answer(3);
+				Assert.Equal(PCLLocal.GetString("error_request"), Answer(0));
+				Assert.Equal("good night", RowText(2, Resource.Id.ContentText));
+				Assert.Empty(AndroidHost.Dialogs);
 			}
 		}
 	}

@@ -57,6 +57,8 @@ namespace OtakusRoom.Tests
 				Assert.IsType<ShowActivity>(Current);
 				Assert.False(server.Histories.Single(h => h.HistoryNo == newest).CheckMark);
 				Back();
+				ScrollToEnd();
+				Assert.Equal(22, Rows);
 				Assert.Equal(Color.White.ToArgb(), Row(0).FindViewById<View>(Resource.Id.CellBackgroundLayer).BackgroundColor.ToArgb());
 
 				Tap(Resource.Id.SoundMark);

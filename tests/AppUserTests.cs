@@ -109,6 +109,14 @@ namespace OtakusRoom.Tests
 				Pull();
 				Assert.Equal(written, File.GetLastWriteTimeUtc(cached));
 				Assert.Equal(37, Row(1).FindViewById<LazyImageView>(Resource.Id.ContentPicture).Bitmap.Width);
+
+				// a picture post written while the room is open shows its picture when the room comes back
+				Tap(Resource.Id.RightButton);
+				Type("a new picture");
+				Tap(Resource.Id.GalleryButton);
+				Pick(Picture("pic.jpg"));
+				Tap(Resource.Id.RightButton);
+				Assert.Equal(45, Row(0).FindViewById<LazyImageView>(Resource.Id.ContentPicture).Bitmap.Width);
 			}
 		}
 	}

@@ -76,6 +76,8 @@ namespace OtakusRoom.Tests
 				// the preferences are wiped: the device id comes back from the Android id
 				var again = Droid.SignIn("en", "a1b2c3d4e5f60718");
 				Assert.Equal(deviceId, again.GetSavedDeviceId());
+				Assert.Equal(userNo, again.GetSavedUserNo());
+				Assert.Single(server.Users);
 			}
 		}
 

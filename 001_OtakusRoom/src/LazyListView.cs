@@ -105,6 +105,7 @@ namespace OtakusRoom
 					}
 				}
 			}
+			locker.Exit();
 		}
 
 		void UpdateNow()

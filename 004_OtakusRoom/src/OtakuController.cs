@@ -963,7 +963,7 @@ namespace OtakusRoom
 					otakuHistory
 				};
 			}
-			else if (list.Count == 0)
+			else if (list.Count == 0 && pageNo == long.MaxValue)
 			{
 				OtakuHistory otakuHistory2 = new OtakuHistory() { How = HistoryHow.Reply, When = OtakuController.HeadForDateTimeNow(), SummaryText = this.GetLocalString("history_empty") };
 				list.Add(otakuHistory2);

@@ -189,6 +189,9 @@ namespace OtakuServerStandIn
 
 		RegisterUserResponse RegisterUser(RegisterUserRequest request)
 		{
+			var known = Users.Values.FirstOrDefault(u => u.DeviceId == request.DeviceId);
+			if (known != null)
+				return new RegisterUserResponse() { UserNo = known.UserNo };
 			var user = new BoardUser()
 			{
 				UserNo = Users.Count + 1,
