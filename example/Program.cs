@@ -109,7 +109,7 @@ namespace OtakusRoom.Example
 			{
 				case "tap": Find(Arg(1), Arg(2)).PerformClick(); break;
 				case "hold": Find(Arg(1), Arg(2)).PerformLongClick(); break;
-				case "type": ((TextView)Find(Arg(1), null)).Text = Arg(2) ?? string.Empty; break;
+				case "type": ((TextView)Find(Arg(1), null)).Text = (Arg(2) ?? string.Empty).Replace("\\n", "\n"); break;
 				case "enter": ((TextView)Find(Arg(1), null)).OnEditorAction(Android.Views.InputMethods.ImeAction.Search); break;
 				case "item": AndroidHost.ClickItem(List(), int.Parse(Arg(1))); break;
 				case "menu": AndroidHost.CurrentActivity.OpenContextMenu(AndroidHost.Row(List(), int.Parse(Arg(1)))); break;

@@ -1,8 +1,10 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
+using Melvibex.PCLController;
 using OtakuServerStandIn;
 using Xunit;
 using static OtakusRoom.Tests.AppScreen;
@@ -64,12 +66,32 @@ namespace OtakusRoom.Tests
 				Tap(Resource.Id.RightButton);
 				Assert.IsType<EditActivity>(Current);
 				Assert.Equal("frist post", View<EditText>(Resource.Id.input).Text);
+				Type("first post\n" + OtakuConstant.NaverUrlHead + "where=blog&query=");
+				Tap(Resource.Id.RightButton);
+				Assert.Equal(PCLLocal.GetString("error_naverblog"), Answer(0));
+				Assert.IsType<EditActivity>(Current);
+				Assert.Equal("frist post", server.Contents.Single().MessageText);
+
+				// a second picture that can't be read leaves no stale preview
+				Tap(Resource.Id.GalleryButton);
+				Pick(Picture("pic.jpg"));
+				Assert.Equal(ViewStates.Visible, View<ImageView>(Resource.Id.UploadPicture).Visibility);
+				Tap(Resource.Id.GalleryButton);
+				Pick(NotAPicture());
+				Assert.Equal(ViewStates.Gone, View<ImageView>(Resource.Id.UploadPicture).Visibility);
 				Type("first post");
 				Tap(Resource.Id.RightButton);
 				Assert.IsType<ShowActivity>(Current);
 				Assert.Equal("first post", RowText(0, Resource.Id.ContentText));
 				Assert.Equal("first post", server.Contents.Single().MessageText);
 			}
+		}
+
+		static string NotAPicture()
+		{
+			var path = Path.Combine(Droid.DataDir, "notes.jpg");
+			File.WriteAllText(path, "not a picture");
+			return path;
 		}
 
 		[Fact]
@@ -104,6 +126,11 @@ namespace OtakusRoom.Tests
 				Tap(Resource.Id.GalleryButton);
 				Pick(Picture("pic.png"));
 				Assert.Equal(ViewStates.Visible, View<ImageView>(Resource.Id.UploadPicture).Visibility);
+				Tap(Resource.Id.UploadPicture);
+				Pick(NotAPicture());
+				Assert.Equal(ViewStates.Gone, View<ImageView>(Resource.Id.UploadPicture).Visibility);
+				Tap(Resource.Id.GalleryButton);
+				Pick(Picture("pic.png"));
 				Type("a picture");
 				Tap(Resource.Id.upload);
 				Assert.Equal("a picture", RowText(Rows - 1, Resource.Id.ContentText));

@@ -33,6 +33,19 @@ namespace OtakusRoom.Tests
 			AndroidHost.RunUntilIdle();
 			AndroidHost.CancelDialog();
 			Assert.Equal(DialogResult.Ok, Droid.Wait(ok));
+
+			// asked while the activity is paused: each shows when it resumes
+			activity.StartActivityForResult(new Android.Content.Intent(Android.Content.Intent.ActionGetContent), 1);
+			AndroidHost.RunUntilIdle();
+			var first = activity.ShowMessageBox("First");
+			var second = activity.ShowMessageBox("Second");
+			AndroidHost.RunUntilIdle();
+			Assert.Empty(AndroidHost.Dialogs);
+			AndroidHost.AnswerPick(null);
+			Assert.Equal("Second", Droid.Answer(0));
+			Assert.Equal("First", Droid.Answer(0));
+			Assert.Equal(DialogResult.Ok, Droid.Wait(first));
+			Assert.Equal(DialogResult.Ok, Droid.Wait(second));
 		}
 
 		[Fact]
@@ -97,6 +110,7 @@ namespace OtakusRoom.Tests
 			PCLFile.MoveFile(Path.Combine(folder, "b.bin"), Path.Combine(folder, "c.bin"));
 			Assert.Equal(new[] { "a.bin", "c.bin" }, PCLFile.GetFiles(folder).OrderBy(f => f));
 			Assert.Equal(new byte[] { 1, 2, 3 }, PCLFile.ReadAllBytes(Path.Combine(folder, "c.bin")));
+			Assert.ThrowsAny<IOException>(() => PCLFile.WriteAllBytes(Path.Combine(folder, "missing", "d.bin"), new byte[] { 4 }));
 
 			PCLFile.DeleteFile(a);
 			Assert.False(PCLFile.FileExists(a));

@@ -191,8 +191,34 @@ namespace OtakusRoom.Tests
 			{
 				Droid.Start("ko", "KR");
 				var translated = Droid.Wait(Translator.ToggleTranslate("hello\nworld", CancellationToken.None));
-				Assert.Equal("[ko] hello[ko] world", translated);
+				Assert.Equal("[ko] hello\n[ko] world", translated);
 				Assert.Equal("hello\nworld", Droid.Wait(Translator.ToggleTranslate(translated, CancellationToken.None)));
+			}
+
+			// a translator that answers with a page, not a translation: the text stays as it is, also when asked again
+			var page = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, Droid.ServerPort);
+			page.Start();
+			var answered = System.Threading.Tasks.Task.Run(() =>
+			{
+				using (var client = page.AcceptTcpClient())
+				using (var stream = client.GetStream())
+				{
+					var reader = new StreamReader(stream);
+					while (reader.ReadLine() != string.Empty) { }
+					var body = "<html>busy</html>";
+					var answer = System.Text.Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: text/html\r\nConnection: close\r\nContent-Length: " + body.Length + "\r\n\r\n" + body);
+					stream.Write(answer, 0, answer.Length);
+				}
+			});
+			try
+			{
+				Assert.Equal("good\nbye", Droid.Wait(Translator.ToggleTranslate("good\nbye", CancellationToken.None)));
+				Assert.True(answered.Wait(5000));
+				Assert.Equal("good\nbye", Droid.Wait(Translator.ToggleTranslate("good\nbye", CancellationToken.None)));
+			}
+			finally
+			{
+				page.Stop();
 			}
 		}
 

@@ -89,8 +89,11 @@ namespace OtakusRoom
 						uploadPicture.SetImageBitmap (uploadBitmap);
 					} else {
 						fileToUpload = null;
+						uploadPicture.Visibility = ViewStates.Gone;
 						ShowLocalizedMessageBox ("error_picture");
 					}
+				} else {
+					uploadPicture.Visibility = ViewStates.Gone;
 				}
 			}
 		}

@@ -79,6 +79,7 @@ namespace OtakusRoom
 			if (webView != null) {
 				parent.RemoveView (webView);
 				webView.RemoveAllViews ();
+				webView.Destroy ();
 				webView = null;
 			}
 		}

@@ -89,9 +89,9 @@ namespace OtakusRoom
 
 		public async Task<bool> LazyLoadingNow()
 		{
-			if (!File.Exists(localPath) && CheckRetryCount(localPath, true))
+			if (CheckRetryCount(localPath, true))
 			{
-				return await OtakuAndroidHelper.Download(remotePath, localPath);
+				return File.Exists(localPath) || await OtakuAndroidHelper.Download(remotePath, localPath);
 			}
 			return false;
 		}

@@ -101,9 +101,9 @@ namespace OtakusRoom
         {
             var result = false;
             try { 
-                var dStream = await downloadClient.GetStreamAsync(url);
+                using var dStream = await downloadClient.GetStreamAsync(url);
 
-                using (var lStream = File.OpenWrite(localPath))
+                using (var lStream = File.Create(localPath))
                 {
                     await dStream.CopyToAsync(lStream);
                 }
@@ -242,8 +242,9 @@ namespace OtakusRoom
 
                 return filePath;
             }
-            catch (System.Exception)
+            catch (System.Exception e)
             {
+                PCLLogger.WriteLog(e.ToString());
                 return null;
             }
             finally

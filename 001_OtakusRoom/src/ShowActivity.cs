@@ -375,8 +375,15 @@ namespace OtakusRoom
           else
           {
             fileToUpload = null;
+            uploadPicture.Visibility = ViewStates.Gone;
+            galleryButton.Visibility = ViewStates.Visible;
             ShowLocalizedMessageBox("error_picture");
           }
+        }
+        else
+        {
+          uploadPicture.Visibility = ViewStates.Gone;
+          galleryButton.Visibility = ViewStates.Visible;
         }
       }
       else if (requestCode == 2 && resultCode == Result.Ok)

@@ -66,7 +66,7 @@ namespace Melvibex.PCLController {
 
 		BitLocker buttonLocker = new BitLocker();
 		static bool PCLInited;
-		protected AlertDialog pausedMessageBox;
+		protected List<AlertDialog> pausedMessageBox = new List<AlertDialog> ();
 		protected bool paused;
 		CancellationTokenSource cts;
 		ProgressDialog waitingDialog;
@@ -128,11 +128,10 @@ namespace Melvibex.PCLController {
 		protected override void OnResume () {
 			base.OnResume ();
 			paused = false;
-			if (pausedMessageBox != null) {
-				AlertDialog dialog = pausedMessageBox;
+			foreach (AlertDialog dialog in pausedMessageBox) {
 				RunOnUiThread (() => dialog.Show ());
-				pausedMessageBox = null;
 			}
+			pausedMessageBox.Clear ();
 		}
 
 		public void ShowToast (string text)
@@ -175,7 +174,7 @@ namespace Melvibex.PCLController {
 			};
 
 			if (paused) {
-				pausedMessageBox = dialog;
+				pausedMessageBox.Add (dialog);
 			} else {
 				RunOnUiThread (() => dialog.Show ());
 			}
@@ -432,6 +431,7 @@ namespace Melvibex.PCLController {
 				System.IO.File.WriteAllBytes (path, bytes);
 			} catch (System.Exception ex) {
 				PCLLogger.WriteLog (ex.ToString ());
+				throw;
 			}
 		}
 
@@ -538,10 +538,10 @@ namespace Melvibex.PCLController {
 
 		public async Task<int[]> GetRemoteImageSize (string url)
 		{
-			var client = new System.Net.Http.HttpClient ();
-			var request = new System.Net.Http.HttpRequestMessage (System.Net.Http.HttpMethod.Get, url);
-			var response = await client.SendAsync (request);
-			var stream = await response.Content.ReadAsStreamAsync ();
+			using var client = new System.Net.Http.HttpClient ();
+			using var request = new System.Net.Http.HttpRequestMessage (System.Net.Http.HttpMethod.Get, url);
+			using var response = await client.SendAsync (request);
+			using var stream = await response.Content.ReadAsStreamAsync ();
 			var options = new global::Android.Graphics.BitmapFactory.Options { InJustDecodeBounds = true };
 			await global::Android.Graphics.BitmapFactory.DecodeStreamAsync(stream, new global::Android.Graphics.Rect(), options);
 			return new int[]{ options.OutWidth, options.OutHeight };

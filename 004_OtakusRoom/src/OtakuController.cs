@@ -1218,7 +1218,7 @@ namespace OtakusRoom
 								DialogResult result = await this.ShowLocalizedMessageBox("error_naverblog", DialogButtons.Ok);
 							}
 
-							break;
+							return 0L;
 						}
 						parsedLink = link;
 					}

@@ -53,12 +53,14 @@ namespace OtakusRoom
 				var lines = text.Split ('\n');
 				StringBuilder builder = new StringBuilder ();
 				string line;
+				string separator = string.Empty;
 				foreach (var toTranslate in lines) {
 					if (token.WaitHandle.WaitOne (0))
 						throw new TaskCanceledException ();
 					var url = "http://translate.google.com/translate_a/t?scl=auto&sc=2&ie=UTF-8&oe=UTF-8&prev=conf" + "&q=" + Uri.EscapeDataString (toTranslate) + "&tl=" + target;
-					var req = new HttpRequestMessage (HttpMethod.Get, url);
-					var response = await client.SendAsync (req, token);
+					using var req = new HttpRequestMessage (HttpMethod.Get, url);
+					using var response = await client.SendAsync (req, token);
+					response.EnsureSuccessStatusCode ();
 					var translated = await response.Content.ReadAsStringAsync ();
 
 					// Some symbols are translated into HTML values. Restore them.
@@ -66,6 +68,8 @@ namespace OtakusRoom
 
 					if (token.WaitHandle.WaitOne (0))
 						throw new TaskCanceledException ();
+					builder.Append (separator);
+					separator = "\n";
 					try {
 						var json = JToken.Parse (translated);
 						if (json is JArray) {
@@ -91,11 +95,12 @@ namespace OtakusRoom
 								}
 							}
 						}
-					} catch (InvalidOperationException) {
-						// Translation attempt has failed.
+					} catch (Exception e) when (e is InvalidOperationException || e is Newtonsoft.Json.JsonException) {
+						// Translation attempt has failed: the text stays as it is.
 						lock (failedTable) {
-							failedTable [toTranslate] = true;
+							failedTable [text] = true;
 						}
+						return text;
 					}
 				}
 				lock (table) {

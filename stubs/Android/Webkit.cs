@@ -50,6 +50,7 @@ namespace Android.Webkit
 		public string Url { get; private set; }
 		public void SetWebViewClient(WebViewClient client) => this.client = client ?? new WebViewClient();
 		public void AddJavascriptInterface(Java.Lang.Object obj, string interfaceName) => scripts[interfaceName] = obj;
+		public void Destroy() => scripts.Clear();
 
 		public void LoadUrl(string url)
 		{
