@@ -18,6 +18,14 @@ namespace OtakusRoom.Tests
 			return Path.Combine(AppContext.BaseDirectory, "data", name);
 		}
 
+		// a file on the device that no picture decoder reads
+		public static string NotAPicture()
+		{
+			var path = Path.Combine(Droid.DataDir, "notes.jpg");
+			File.WriteAllText(path, "not a picture");
+			return path;
+		}
+
 		// starts the app on a new device: agrees to the terms and reads the new version's notice
 		public static MainActivity Launch(string language = "en")
 		{

@@ -119,10 +119,8 @@ namespace OtakusRoom.Tests
 				Assert.Equal(45, Row(0).FindViewById<LazyImageView>(Resource.Id.ContentPicture).Bitmap.Width);
 
 				// a cached picture that does not show is tried once more, then left, so the list's loop ends
-				var broken = Path.Combine(Droid.DataDir, "broken.jpg");
-				File.WriteAllText(broken, "not a picture");
 				var image = new LazyImageView(Current);
-				image.LazyLoading(OtakuAddress.UserPictureURL + 0, broken);
+				image.LazyLoading(OtakuAddress.UserPictureURL + 0, NotAPicture());
 				Assert.True(image.NeedToLazyLoading());
 				Assert.True(Droid.Wait(image.LazyLoadingNow()));
 				Assert.False(image.NeedToLazyLoading());

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Android.Runtime;
 using Android.Views;
@@ -85,13 +84,6 @@ namespace OtakusRoom.Tests
 				Assert.Equal("first post", RowText(0, Resource.Id.ContentText));
 				Assert.Equal("first post", server.Contents.Single().MessageText);
 			}
-		}
-
-		static string NotAPicture()
-		{
-			var path = Path.Combine(Droid.DataDir, "notes.jpg");
-			File.WriteAllText(path, "not a picture");
-			return path;
 		}
 
 		[Fact]
