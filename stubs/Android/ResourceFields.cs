@@ -1,5 +1,5 @@
 // Stand-in for the Android host: the resource fields of the binding libraries (Google Play services,
-// PullToRefresharp) that the app's Resource.designer.cs assigns. Generated from that file; values are set by the app.
+// PullToRefresharp) that the app's Resource.UpdateIdValues.designer.cs assigns. Generated from that file; values are set by the app.
 #pragma warning disable 1591
 namespace GooglePlayServices
 {
