@@ -30,13 +30,12 @@ namespace OtakusRoom
 		protected override OtakuContent ContentAtIndex(int index)
 		{
 			var item = historyAdapter[index];
-			var content = new OtakuContent()
+			return new OtakuContent()
 			{
 				BoardNo = item.What,
 				RoomNo = item.Where,
 				RoomName = item.RoomName
 			};
-			return content;
 		}
 
 		protected override BaseAdapter CreateAdapter()

@@ -114,7 +114,7 @@ namespace OtakusRoom
 				cell.BindContent(Content);
 				return cell;
 			}
-			return base.GetView(position - 1, convertView as ReplyCell, parent);
+			return base.GetView(position - 1, convertView, parent);
 		}
 
 		public void Refresh(OtakuContent content, List<OtakuReply> replies)

@@ -76,7 +76,7 @@ namespace OtakusRoom
 		protected override void OnActivityResult (int requestCode, [GeneratedEnum] Result resultCode, Intent data)
 		{
 			base.OnActivityResult (requestCode, resultCode, data);
-			if (resultCode == Result.Ok && requestCode == 1000) {
+			if (resultCode == Result.Ok && requestCode == OtakuRequestCode.ImagePicker) {
 				fileToUpload = ImageFromPicker (data);
 				if (fileToUpload != null) {
 					if (uploadBitmap != null) {

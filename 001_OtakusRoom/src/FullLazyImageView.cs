@@ -43,14 +43,14 @@ namespace OtakusRoom
 			var width = this.MeasuredWidth;
 			// Height is width × intrinsic height ÷ intrinsic width. For example, width 1080 with a
 			// 400×300 drawable gives 1080 × 0.75 = 810.
-			var height = this.Drawable.IntrinsicHeight;
-			var width2 = this.Drawable.IntrinsicWidth;
+			var intrinsicHeight = this.Drawable.IntrinsicHeight;
+			var intrinsicWidth = this.Drawable.IntrinsicWidth;
 
 			// calculate the image height.
-			var height2 = (int)(width * ((float)height / (float)width2));
+			var scaledHeight = (int)(width * ((float)intrinsicHeight / intrinsicWidth));
 
 			// Replaces the base result. The int cast truncates the product.
-			this.SetMeasuredDimension (width, height2);
+			this.SetMeasuredDimension (width, scaledHeight);
 		}
 	}
 }

@@ -95,8 +95,7 @@ namespace OtakusRoom
 			LocalBroadcastManager lbm = LocalBroadcastManager.GetInstance(this);
 			if (lbm != null)
 			{
-				Intent localIntent = new Intent("GCMIntent");
-				lbm.SendBroadcast(localIntent);
+				lbm.SendBroadcast(new Intent("GCMIntent"));
 			}
 		}
 	}

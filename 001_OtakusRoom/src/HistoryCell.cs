@@ -99,9 +99,9 @@ namespace OtakusRoom
             RecycleLazyLoaded();
         }
 
-        public void BindContent(OtakuController controller, OtakuHistory content)
+        public void BindContent(OtakuController controller, OtakuHistory history)
         {
-            if (content.CheckMark)
+            if (history.CheckMark)
             {
                 this.bgLayer.SetBackgroundColor(Color.AliceBlue);
             }
@@ -110,35 +110,35 @@ namespace OtakusRoom
                 this.bgLayer.SetBackgroundColor(Color.White);
             }
 
-            if (string.IsNullOrEmpty(content.FileName1) && content.Link == null)
+            if (string.IsNullOrEmpty(history.FileName1) && history.Link == null)
             {
                 this.contentPicture.Visibility = ViewStates.Gone;
             }
             else
             {
                 this.contentPicture.Visibility = ViewStates.Visible;
-                if (content.Link == null)
+                if (history.Link == null)
                 {
                     this.contentPicture.LazyLoading(
-                        OtakuAddress.ContentPictureURL + content.FileName1,
-                        OtakuAndroidHelper.GetCachePath(content.FileName1)
+                        OtakuAddress.ContentPictureURL + history.FileName1,
+                        OtakuAndroidHelper.GetCachePath(history.FileName1)
                     );
                 }
                 else
                 {
                     this.contentPicture.LazyLoading(
-                        content.Link.Image,
-                        OtakuAndroidHelper.GetCachePath(content.Link.Image.GetHashCode().ToString())
+                        history.Link.Image,
+                        OtakuAndroidHelper.GetCachePath(history.Link.Image.GetHashCode().ToString())
                     );
                 }
             }
 
-            this.writerName.Text = OtakuLocalStrings.LocalizedHistoryWriter(content.Who, content.How);
-            this.writerDate.Text = OtakuLocalStrings.LocalizedDate(content.When);
-            this.contentText.Text = OtakuLocalStrings.ParseMention(content.SummaryText);
-            this.roomName.Text = content.RoomName;
+            this.writerName.Text = OtakuLocalStrings.LocalizedHistoryWriter(history.Who, history.How);
+            this.writerDate.Text = OtakuLocalStrings.LocalizedDate(history.When);
+            this.contentText.Text = OtakuLocalStrings.ParseMention(history.SummaryText);
+            this.roomName.Text = history.RoomName;
 
-            if (OtakuController.CheckThisFollow(content.Where))
+            if (OtakuController.CheckThisFollow(history.Where))
             {
                 this.followButton.SetImageResource(Resource.Drawable.follow);
             }

@@ -48,12 +48,12 @@ namespace OtakusRoom
 		bool CheckRetryCount(string key, bool increase = false)
 		{
 			int count = 0;
-			retryCounter.TryGetValue(localPath, out count);
+			retryCounter.TryGetValue(key, out count);
 			if (count < 1)
 			{
 				if (increase)
 				{
-					retryCounter[localPath] = count + 1;
+					retryCounter[key] = count + 1;
 				}
 				return true;
 			}

@@ -9,7 +9,7 @@ namespace OtakusRoom
 	public class NavigationBar : LinearLayout
 	{
 		Button rightButton;
-		TextView centerButton;
+		TextView titleText;
 		Button extraButton;
 		
 		public NavigationBar(Context context, IAttributeSet attrs) : base(context, attrs)
@@ -30,15 +30,15 @@ namespace OtakusRoom
 			}
 		}
 
-		public TextView CenterButton
+		public TextView TitleText
 		{
 			get
 			{
-				if (centerButton == null)
+				if (titleText == null)
 				{
-					centerButton = base.FindViewById<TextView>(Resource.Id.TitleText);
+					titleText = base.FindViewById<TextView>(Resource.Id.TitleText);
 				}
-				return centerButton;
+				return titleText;
 			}
 		}
 
@@ -58,11 +58,11 @@ namespace OtakusRoom
 		{
 			get
 			{
-				return CenterButton.Text;
+				return TitleText.Text;
 			}
 			set
 			{
-				CenterButton.Text = value;
+				TitleText.Text = value;
 			}
 		}
 	}

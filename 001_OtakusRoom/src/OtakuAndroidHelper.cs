@@ -90,7 +90,7 @@ namespace OtakusRoom
                         Credentials = new NetworkCredential("<USERNAME>", "<PASSWORD>"),
                         PreAuthenticate = true,
                     });
-                    _downloadClient.Timeout = OtakuClient2.TimeoutSeconds;
+                    _downloadClient.Timeout = OtakuClient2.RequestTimeout;
                 }
 
                 return _downloadClient;
@@ -149,13 +149,12 @@ namespace OtakusRoom
             }
 
             string timeStamp = System.DateTime.Now.ToString("yyyyMMdd_HHmmss");
-            var file = new Java.IO.File(folder.Path + Java.IO.File.Separator + "IMG_" + timeStamp + ".jpg");
-            return file;
+            return new Java.IO.File(folder.Path + Java.IO.File.Separator + "IMG_" + timeStamp + ".jpg");
         }
 
         public static string RotateAndResize(Stream remoteStream)
         {
-            Bitmap orgImage = null;
+            Bitmap rotatedImage = null;
             try
             {
                 if (Directory.Exists(UploadFolderPath))
@@ -180,13 +179,13 @@ namespace OtakusRoom
                     return null;
                 }
 
-                orgImage = RotateBitmap(localPath, bitmap);
+                rotatedImage = RotateBitmap(localPath, bitmap);
 
                 var path = localPath + ".jpg";
 
                 using (var lStream = File.Create(path))
                 {
-                    orgImage.Compress(Bitmap.CompressFormat.Jpeg, 70, lStream);
+                    rotatedImage.Compress(Bitmap.CompressFormat.Jpeg, 70, lStream);
                 }
 
                 CopyExifToNew(new Android.Media.ExifInterface(localPath), new Android.Media.ExifInterface(path), bitmap.Width, bitmap.Height);
@@ -200,17 +199,17 @@ namespace OtakusRoom
             }
             finally
             {
-                if (orgImage != null)
+                if (rotatedImage != null)
                 {
-                    orgImage.Recycle();
-                    orgImage = null;
+                    rotatedImage.Recycle();
+                    rotatedImage = null;
                 }
             }
         }
 
         public static string RotateAndResize(string path)
         {
-            Bitmap orgImage = null;
+            Bitmap rotatedImage = null;
 
             try
             {
@@ -222,7 +221,7 @@ namespace OtakusRoom
                     return null;
                 }
 
-                orgImage = RotateBitmap(path, bitmap);
+                rotatedImage = RotateBitmap(path, bitmap);
 
                 var filePath = Path.Combine(UploadFolderPath, Path.GetFileName(path));
 
@@ -235,7 +234,7 @@ namespace OtakusRoom
 
                 using (var stream = File.Create(filePath))
                 {
-                    orgImage.Compress(Bitmap.CompressFormat.Jpeg, 70, stream);
+                    rotatedImage.Compress(Bitmap.CompressFormat.Jpeg, 70, stream);
                 }
 
                 CopyExifToNew(new Android.Media.ExifInterface(path), new Android.Media.ExifInterface(filePath), bitmap.Width, bitmap.Height);
@@ -249,10 +248,10 @@ namespace OtakusRoom
             }
             finally
             {
-                if (orgImage != null)
+                if (rotatedImage != null)
                 {
-                    orgImage.Recycle();
-                    orgImage = null;
+                    rotatedImage.Recycle();
+                    rotatedImage = null;
                 }
             }
         }
@@ -429,12 +428,12 @@ namespace OtakusRoom
                         return bitmap;
                 }
 
-                var orgImage = Bitmap.CreateBitmap(bitmap, 0, 0, bitmap.Width, bitmap.Height, matrix, true);
+                var rotatedImage = Bitmap.CreateBitmap(bitmap, 0, 0, bitmap.Width, bitmap.Height, matrix, true);
 
-                if (orgImage != null)
+                if (rotatedImage != null)
                 {
                     bitmap.Recycle();
-                    return orgImage;
+                    return rotatedImage;
                 }
             }
             catch (System.Exception)
@@ -464,14 +463,13 @@ namespace OtakusRoom
 
             if (sdkVersion < BuildVersionCodes.Honeycomb)
             {
-                var preSDK31Manager = (Android.Text.ClipboardManager)Application.Context.GetSystemService(Context.ClipboardService);
-                preSDK31Manager.Text = text;
+                var legacyClipboard = (Android.Text.ClipboardManager)Application.Context.GetSystemService(Context.ClipboardService);
+                legacyClipboard.Text = text;
             }
             else
             {
-                var postSDK31Manager = (Android.Content.ClipboardManager)Application.Context.GetSystemService(Context.ClipboardService);
-                var postSDK31data = ClipData.NewPlainText("text", text);
-                postSDK31Manager.PrimaryClip = postSDK31data;
+                var clipboard = (Android.Content.ClipboardManager)Application.Context.GetSystemService(Context.ClipboardService);
+                clipboard.PrimaryClip = ClipData.NewPlainText("text", text);
             }
         }
     }

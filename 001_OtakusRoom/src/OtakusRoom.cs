@@ -9,8 +9,6 @@ using Android.OS;
 using Android.Runtime;
 using Android.Support.V4.Widget;
 using Android.Views;
-using Android.Views
-    ;
 using Android.Widget;
 using System.Threading.Tasks;
 
@@ -24,7 +22,7 @@ namespace OtakusRoom
 	{
 		// private members
 		bool scrollToTop;
-		long autoShow;
+		long autoShowBoardNo;
 		TextView emptyRoom;
 
 		// Instance methods : constructors, lifecycle
@@ -55,7 +53,7 @@ namespace OtakusRoom
 				};
 
 			if (bundle == null) {
-				autoShow = Intent.GetLongExtra ("AutoShowMark", 0);   // redirection
+				autoShowBoardNo = Intent.GetLongExtra ("AutoShowMark", 0);   // redirection
 			}
 		}
 
@@ -65,14 +63,14 @@ namespace OtakusRoom
 				return;
 
 			Intent intent = new Intent (this, typeof(WriteActivity));
-			StartActivityForResult (intent, 1);
+			StartActivityForResult (intent, OtakuRequestCode.WriteContent);
 		}
 			
 		protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
 		{
 			base.OnActivityResult (requestCode, resultCode, data);
 
-			if(requestCode == 1 && resultCode == Result.Ok) {  // write 
+			if(requestCode == OtakuRequestCode.WriteContent && resultCode == Result.Ok) {  // write 
 				scrollToTop = true;
 				OnPullToRefresh(false);
 			}
@@ -80,9 +78,9 @@ namespace OtakusRoom
 
 		protected override async Task LoadMoreAsync()
 		{
-			OtakuContent otakuContent = contentAdapter [contentAdapter.Count - 1];
+			OtakuContent lastContent = contentAdapter [contentAdapter.Count - 1];
 			
-			List<OtakuContent> contents = await otakuController.LoadContentList (otakuController.CurrentRoomNo, otakuContent.BoardNo);
+			List<OtakuContent> contents = await otakuController.LoadContentList (otakuController.CurrentRoomNo, lastContent.BoardNo);
 
 			if (contents != null && contents.Count > 0) {
 				contentAdapter.Append (contents);
@@ -102,13 +100,13 @@ namespace OtakusRoom
 				contentAdapter.Refresh (contents);
 			}
 
-			if (autoShow > 0) {
+			if (autoShowBoardNo > 0) {
 				if (contents != null && contents.Count > 0) {
-					ShowContent (autoShow, false);
+					ShowContent (autoShowBoardNo, false);
 				} else {
 					Finish ();
 				}
-				autoShow = 0;
+				autoShowBoardNo = 0;
 			} else if (scrollToTop) {
 				scrollToTop = false;
 				await Task.Delay (100);
@@ -177,7 +175,7 @@ namespace OtakusRoom
 			{
 				int position = listView.GetPositionForView (view);
 
-				if (position == -1)
+				if (position == AdapterView.InvalidPosition)
 					return;
 
 				SearchRoomResponse response = searchRoomAdapter [position];
@@ -193,10 +191,10 @@ namespace OtakusRoom
 
 		async Task MakeRoom(string roomName)
 		{
-			int result = await otakuController.MakeRoom (roomName);
+			int roomNo = await otakuController.MakeRoom (roomName);
 
-			if (result > 0)
-				EnterRoom (result, roomName);
+			if (roomNo > 0)
+				EnterRoom (roomNo, roomName);
 		}
 
 		void SearchButtonClicked()

@@ -28,16 +28,14 @@ namespace OtakusRoom
 		{
 			try
 			{
-				Java.IO.File picture = Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryPictures);
-				string otk = System.IO.Path.Combine(picture.AbsolutePath, "otk");
-				Directory.CreateDirectory(otk);
+				Java.IO.File picturesDir = Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryPictures);
+				string saveFolder = System.IO.Path.Combine(picturesDir.AbsolutePath, "otk");
+				Directory.CreateDirectory(saveFolder);
 				string filename = string.Format("{0}.jpg", DateTime.Now.ToString("yyyyMMdd_HHmmss"));
-				string dstPath = System.IO.Path.Combine(otk, filename);
+				string dstPath = System.IO.Path.Combine(saveFolder, filename);
 				File.Copy(photoPath, dstPath);
 				var intent = new Intent(Intent.ActionMediaScannerScanFile);
-				Java.IO.File f = new Java.IO.File(dstPath);
-				Android.Net.Uri contentUri = Android.Net.Uri.FromFile(f);
-				intent.SetData(contentUri);
+				intent.SetData(Android.Net.Uri.FromFile(new Java.IO.File(dstPath)));
 				SendBroadcast(intent);
 				ShowToast(OtakuLocalStrings.GetString("photo_saved"));
 			}

@@ -23,11 +23,11 @@ namespace OtakusRoom
 		public List<int> GetRecentGroup (int self, int writer)
 		{
 			List<int> writers = new List<int> ();
-			int thisNo;
+			int writerNo;
 			for (int i = items.Count - 1; i >= 0; i--) {
-				thisNo = items [i].WriterNo;
-				if (thisNo != self && thisNo != writer && !writers.Contains (thisNo)) {
-					writers.Add (thisNo);
+				writerNo = items [i].WriterNo;
+				if (writerNo != self && writerNo != writer && !writers.Contains (writerNo)) {
+					writers.Add (writerNo);
 					if (writers.Count >= 10)
 						break;
 				}

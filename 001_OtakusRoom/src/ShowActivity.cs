@@ -134,80 +134,80 @@ namespace OtakusRoom
 
     #endregion
 
-    void ShowReplyReport(OtakuReply content)
+    void ShowReplyReport(OtakuReply reply)
     {
       AlertDialog.Builder alert = new AlertDialog.Builder(this);
-      if (content.WriterNo != userNo)
+      if (reply.WriterNo != userNo)
       {
         if (contentReplyAdapter.Content.WriterNo == userNo)
         {
           string[] items = { OtakuLocalStrings.GetString("report_reply_android"), OtakuLocalStrings.GetString("report_reply_user_android"), OtakuLocalStrings.GetString("delete_reply"), OtakuLocalStrings.GetString("copy_reply"), OtakuLocalStrings.GetString("translate"), OtakuLocalStrings.GetString("cancel") };
-          alert.SetItems(items, (EventHandler<DialogClickEventArgs>)((sender, e) =>
+          alert.SetItems(items, (sender, e) =>
           {
             if (e.Which == 0)
             {
-              ReportReply(content);
+              ReportReply(reply);
             }
             else if (e.Which == 1)
             {
-              ReportReplyUser(content);
+              ReportReplyUser(reply);
             }
             else if (e.Which == 2)
             {
-              DeleteReply(content);
+              DeleteReply(reply);
             }
             else if (e.Which == 3)
             {
-              OtakuAndroidHelper.CopyToClipboard(content.MessageText);
+              OtakuAndroidHelper.CopyToClipboard(reply.MessageText);
             }
             else if (e.Which == 4)
             {
-              TranslateReply(content);
+              TranslateReply(reply);
             }
-          }));
+          });
         }
         else
         {
           string[] items = { OtakuLocalStrings.GetString("report_reply_android"), OtakuLocalStrings.GetString("report_reply_user_android"), OtakuLocalStrings.GetString("copy_reply"), OtakuLocalStrings.GetString("translate"), OtakuLocalStrings.GetString("cancel") };
-          alert.SetItems(items, (EventHandler<DialogClickEventArgs>)((sender, e) =>
+          alert.SetItems(items, (sender, e) =>
           {
             if (e.Which == 0)
             {
-              ReportReply(content);
+              ReportReply(reply);
             }
             else if (e.Which == 1)
             {
-              ReportReplyUser(content);
+              ReportReplyUser(reply);
             }
             else if (e.Which == 2)
             {
-              OtakuAndroidHelper.CopyToClipboard(content.MessageText);
+              OtakuAndroidHelper.CopyToClipboard(reply.MessageText);
             }
             else if (e.Which == 3)
             {
-              TranslateReply(content);
+              TranslateReply(reply);
             }
-          }));
+          });
         }
       }
       else
       {
         string[] items = { OtakuLocalStrings.GetString("delete_reply"), OtakuLocalStrings.GetString("copy_reply"), OtakuLocalStrings.GetString("translate"), OtakuLocalStrings.GetString("cancel") };
-        alert.SetItems(items, (EventHandler<DialogClickEventArgs>)((sender, e) =>
+        alert.SetItems(items, (sender, e) =>
         {
           if (e.Which == 0)
           {
-            DeleteReply(content);
+            DeleteReply(reply);
           }
           else if (e.Which == 1)
           {
-            OtakuAndroidHelper.CopyToClipboard(content.MessageText);
+            OtakuAndroidHelper.CopyToClipboard(reply.MessageText);
           }
           else if (e.Which == 2)
           {
-            TranslateReply(content);
+            TranslateReply(reply);
           }
-        }));
+        });
       }
 
       alert.Show();
@@ -255,7 +255,7 @@ namespace OtakusRoom
         otakuController.Save("EditTarget", contentReplyAdapter.Content);
 
         var intent = new Intent(this, typeof(EditActivity));
-        StartActivityForResult(intent, 2);
+        StartActivityForResult(intent, OtakuRequestCode.EditContent);
       });
     }
 
@@ -354,7 +354,7 @@ namespace OtakusRoom
     {
       base.OnActivityResult(requestCode, resultCode, data);
 
-      if (requestCode == 1000 && resultCode == Result.Ok)
+      if (requestCode == OtakuRequestCode.ImagePicker && resultCode == Result.Ok)
       {
         fileToUpload = ImageFromPicker(data);
         if (fileToUpload != null)
@@ -386,7 +386,7 @@ namespace OtakusRoom
           galleryButton.Visibility = ViewStates.Visible;
         }
       }
-      else if (requestCode == 2 && resultCode == Result.Ok)
+      else if (requestCode == OtakuRequestCode.EditContent && resultCode == Result.Ok)
       {
         OnPullToRefresh(false);
       }

@@ -34,7 +34,7 @@ namespace OtakusRoom
         {
             base.OnCreate(bundle);
             SetContentView(Resource.Layout.Timeline);
-            timelineKind = Intent.GetIntExtra("TimelineKind", 1);
+            timelineKind = Intent.GetIntExtra("TimelineKind", OtakuTimeLine.Korea);
 
             navigationBar.Text = OtakuTimeLine.TitleFor(timelineKind) + " - TIMELINE beta";
             navigationBar.RightButton.Visibility = ViewStates.Gone;
@@ -42,12 +42,12 @@ namespace OtakusRoom
 
         protected override async Task LoadMoreAsync()
         {
-            if (timelineKind != 5)
+            if (timelineKind != OtakuTimeLine.Follow)
             {
                 var lastContent = contentAdapter[contentAdapter.Count - 1];
                 var list = await otakuController.LoadTimelineList(
                     timelineKind,
-                    timelineKind == 4 ? lastContent.RoomNo : lastContent.BoardNo
+                    timelineKind == OtakuTimeLine.Room ? lastContent.RoomNo : lastContent.BoardNo
                 );
 
                 if (list != null && list.Count > 0)
@@ -60,7 +60,7 @@ namespace OtakusRoom
         protected override async Task RefreshAsync()
         {
             List<OtakuContent> list = null;
-            if (timelineKind != 5)
+            if (timelineKind != OtakuTimeLine.Follow)
             {
                 list = await otakuController.LoadTimelineList(timelineKind, long.MaxValue);
             }

@@ -19,8 +19,8 @@ namespace OtakusRoom
 	public class UserTimelineActivity : OtakuActivity
 	{
 		private const int ProfileChangeRequestCode = 3;
-		private int timelineKind = 7;
-		private TextView empty;
+		private int timelineKind = OtakuTimeLine.User;
+		private TextView emptyUser;
 		private TextView nickNameView;
 		private Bitmap bitmap;
 		private string _localPath;
@@ -48,13 +48,13 @@ namespace OtakusRoom
 		{
 			base.OnCreate (bundle);
 			SetContentView (Resource.Layout.User);
-			empty = FindViewById<TextView> (Resource.Id.EmptyUser);
-			empty.Text = GetLocalString ("empty_user");
+			emptyUser = FindViewById<TextView> (Resource.Id.EmptyUser);
+			emptyUser.Text = GetLocalString ("empty_user");
 
 			nickNameView = FindViewById<TextView> (Resource.Id.CommentView);
 
-			var changeText = FindViewById<TextView> (Resource.Id.user_picture_hint);
-			changeText.Text = GetLocalString ("user_picture_hint");
+			var pictureHint = FindViewById<TextView> (Resource.Id.user_picture_hint);
+			pictureHint.Text = GetLocalString ("user_picture_hint");
 			BindText ("change");
 			BindText ("user_picture_change");
 
@@ -69,8 +69,7 @@ namespace OtakusRoom
 			var button = FindViewById<ImageButton> (Resource.Id.PictureButton);
 			if (!File.Exists (localPath))
 				await OtakuAndroidHelper.Download (remotePath, localPath);
-			var ret = PCLFile.FileExists (localPath);
-			if (ret) {
+			if (PCLFile.FileExists (localPath)) {
 				button.Click += delegate {
 					if (File.Exists(localPath)) {
 						var intent = new Intent (this, typeof (PhotoActivity));
@@ -133,8 +132,7 @@ namespace OtakusRoom
 
 		private async void UploadUserPicture(string path)
 		{
-			var ret =await otakuController.ChangeUserPicture(path);
-			if (ret) {
+			if (await otakuController.ChangeUserPicture(path)) {
 				PCLFile.DeleteFile (localPath);
 				BindUserPicture ();
 			}
@@ -145,7 +143,7 @@ namespace OtakusRoom
 			base.OnActivityResult (requestCode, resultCode, data);
 			if (requestCode == ProfileChangeRequestCode) {
 				RefreshProfileText ();
-			} else if (requestCode == 1000 && resultCode == Result.Ok) {
+			} else if (requestCode == OtakuRequestCode.ImagePicker && resultCode == Result.Ok) {
 				var filePath = ImageFromPicker (data);
 				if (filePath != null) {
 					UploadUserPicture (filePath);
@@ -165,12 +163,12 @@ namespace OtakusRoom
 		protected override async Task RefreshAsync ()
 		{
 			List<OtakuContent> contentList = null;
-			if (timelineKind != 5) {
+			if (timelineKind != OtakuTimeLine.Follow) {
 				contentList = await otakuController.LoadTimelineList (timelineKind, long.MaxValue);
 			}
 			if (contentList != null) {
 				if (contentList.Count > 0) {
-					empty.Visibility = ViewStates.Gone;
+					emptyUser.Visibility = ViewStates.Gone;
 				}
 				contentAdapter.Refresh (contentList);
 			}
@@ -179,7 +177,7 @@ namespace OtakusRoom
 		protected override async Task LoadMoreAsync ()
 		{
 			var content = contentAdapter [contentAdapter.Count - 1];
-			var contentList = await otakuController.LoadTimelineList (timelineKind, timelineKind == 4 ? content.RoomNo : content.BoardNo);
+			var contentList = await otakuController.LoadTimelineList (timelineKind, timelineKind == OtakuTimeLine.Room ? content.RoomNo : content.BoardNo);
 			if (contentList != null && contentList.Count > 0) {
 				contentAdapter.Append (contentList);
 			}

@@ -80,7 +80,7 @@ namespace OtakusRoom
 		{
 			base.OnActivityResult (requestCode, resultCode, data);
 			if (resultCode == Result.Ok) {
-				if (requestCode == 1000) {
+				if (requestCode == OtakuRequestCode.ImagePicker) {
 					fileToUpload = ImageFromPicker (data);
 					if(fileToUpload != null) {
 						if(uploadBitmap != null) {
@@ -105,12 +105,12 @@ namespace OtakusRoom
 			if (webViewClient == null) {
 				webViewClient = new HtmlLoaderWebViewClient (webContainer);
 			}
-			string[] parsedHtml = null;
+			string[] urlAndHtml = null;
 			var html = await webViewClient.GetHtmlAsync (url);
 			if(html != null) {
-				parsedHtml = new string[]{webViewClient.Url, html};
+				urlAndHtml = new string[]{webViewClient.Url, html};
 			}
-			return parsedHtml;
+			return urlAndHtml;
 		}
 
 		protected override void OnDestroy ()

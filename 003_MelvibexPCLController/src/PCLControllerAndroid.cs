@@ -110,14 +110,14 @@ namespace Melvibex.PCLController {
 
 		protected void ShowKeyboard(View view) {
 			view.RequestFocus ();
-			var m = view.Context.GetSystemService ("input_method") as InputMethodManager;
-			m.ShowSoftInput (view, ShowFlags.Forced);
-			m.ToggleSoftInput (ShowFlags.Forced, HideSoftInputFlags.ImplicitOnly);
+			var inputMethodManager = view.Context.GetSystemService ("input_method") as InputMethodManager;
+			inputMethodManager.ShowSoftInput (view, ShowFlags.Forced);
+			inputMethodManager.ToggleSoftInput (ShowFlags.Forced, HideSoftInputFlags.ImplicitOnly);
 		}
 
 		protected void HideKeyboard(View view) {
-			var m = view.Context.GetSystemService ("input_method") as InputMethodManager;
-			m.HideSoftInputFromWindow (view.WindowToken, 0);
+			var inputMethodManager = view.Context.GetSystemService ("input_method") as InputMethodManager;
+			inputMethodManager.HideSoftInputFromWindow (view.WindowToken, HideSoftInputFlags.None);
 		}
 
 		protected override void OnPause () {
@@ -157,14 +157,14 @@ namespace Melvibex.PCLController {
 			DialogResult cancelResult = DialogResult.Cancel;
 
 			if (buttons == DialogButtons.Ok) {
-				builder.SetPositiveButton (PCLLocal.GetString ("ok"), (seder, e) =>  {tcs.TrySetResult (DialogResult.Ok);});
+				builder.SetPositiveButton (PCLLocal.GetString ("ok"), (sender, e) =>  {tcs.TrySetResult (DialogResult.Ok);});
 				cancelResult = DialogResult.Ok;
 			} else if (buttons == DialogButtons.OkCancel) {
-				builder.SetPositiveButton (PCLLocal.GetString ("ok"), (seder, e) =>  {tcs.TrySetResult (DialogResult.Ok);});
-				builder.SetNegativeButton (PCLLocal.GetString ("cancel"), (seder, e) =>  {tcs.TrySetResult (DialogResult.Cancel);});
+				builder.SetPositiveButton (PCLLocal.GetString ("ok"), (sender, e) =>  {tcs.TrySetResult (DialogResult.Ok);});
+				builder.SetNegativeButton (PCLLocal.GetString ("cancel"), (sender, e) =>  {tcs.TrySetResult (DialogResult.Cancel);});
 			} else if (buttons == DialogButtons.YesNo) {
-				builder.SetPositiveButton (PCLLocal.GetString ("yes"), (seder, e) =>  {tcs.TrySetResult (DialogResult.Yes);});
-				builder.SetNegativeButton (PCLLocal.GetString ("no"), (seder, e) =>  {tcs.TrySetResult (DialogResult.No);});
+				builder.SetPositiveButton (PCLLocal.GetString ("yes"), (sender, e) =>  {tcs.TrySetResult (DialogResult.Yes);});
+				builder.SetNegativeButton (PCLLocal.GetString ("no"), (sender, e) =>  {tcs.TrySetResult (DialogResult.No);});
 				cancelResult = DialogResult.No;
 			}
 
@@ -248,9 +248,9 @@ namespace Melvibex.PCLController {
 
 		public string GetAndroidId() {
 			try {
-				var ai = Android.Provider.Settings.Secure.GetString(ContentResolver, Android.Provider.Settings.Secure.AndroidId);
-				if (ai.Length < 15 || ai == "9774d56d682e549c") return null;
-				return ai;
+				var androidId = Android.Provider.Settings.Secure.GetString(ContentResolver, Android.Provider.Settings.Secure.AndroidId);
+				if (androidId.Length < 15 || androidId == "9774d56d682e549c") return null;
+				return androidId;
 			} catch(System.Exception ex) {
 				return null;
 			}
@@ -505,8 +505,7 @@ namespace Melvibex.PCLController {
 
 		public string GetLibraryFolder ()
 		{
-			var documentDirectory = global::Android.App.Application.Context.FilesDir;
-			return documentDirectory.AbsolutePath;
+			return global::Android.App.Application.Context.FilesDir.AbsolutePath;
 		}
 
 		public Stream CreateFile (string path)

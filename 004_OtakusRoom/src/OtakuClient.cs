@@ -13,7 +13,7 @@ namespace OtakusRoom
 	public static class OtakuClient2
 	{
 		public const string RequestHeader = "OtakuRequest";
-		public static readonly TimeSpan TimeoutSeconds = TimeSpan.FromSeconds(30);
+		public static readonly TimeSpan RequestTimeout = TimeSpan.FromSeconds(30);
 
 		static HttpClient _client;
 		static HttpClient client
@@ -21,7 +21,7 @@ namespace OtakusRoom
 			get
 			{
 				if (_client == null)
-					_client = new HttpClient() { Timeout = TimeoutSeconds };
+					_client = new HttpClient() { Timeout = RequestTimeout };
 				return _client;
 			}
 		}
@@ -79,7 +79,7 @@ namespace OtakusRoom
 			{
 				try
 				{
-					using (var client = new HttpClient() { Timeout = OtakuClient2.TimeoutSeconds })
+					using (var client = new HttpClient() { Timeout = OtakuClient2.RequestTimeout })
 					{
 						var response = await client.GetAsync(url, token);
 						if (!response.IsSuccessStatusCode)

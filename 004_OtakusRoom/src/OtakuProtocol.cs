@@ -276,8 +276,7 @@ namespace OtakusRoom
 		public string GetHostName() {
 			if (URL == null)
 				return Title;
-			var uri = new Uri(URL);
-			return uri.Host;
+			return new Uri(URL).Host;
 		}
 	}
 
@@ -445,10 +444,10 @@ namespace OtakusRoom
 
 		public static string CurrentLanguage {
 			get {
-				var platform = PCLDevice.GetLanguage ();
-				if (platform != "ko" && platform != "ja")
-					platform = "en";
-				return platform;
+				var language = PCLDevice.GetLanguage ();
+				if (language != "ko" && language != "ja")
+					language = "en";
+				return language;
 			}
 		}
 
@@ -475,8 +474,7 @@ namespace OtakusRoom
 
 		public static string LocalizedFullDate(DateTime date) {
 			try {
-				var localDate = date.ToLocalTime ();
-				return localDate.ToString ("yyyy.MM.dd tt h:mm");
+				return date.ToLocalTime ().ToString ("yyyy.MM.dd tt h:mm");
 			} catch (Exception) {
 				return "when?";
 			}
@@ -491,14 +489,13 @@ namespace OtakusRoom
 		}
 
 		public static string LocalizedHistoryWriter(int who, HistoryHow how) {
-			var user = string.Format(userNameFormat, who);
-			return string.Format ("{0}{1}", user, LocalizedHistoryHow (how));
+			return string.Format ("{0}{1}", string.Format(userNameFormat, who), LocalizedHistoryHow (how));
 		}
 
 		static Regex mentionedUserParser = new Regex ("@\\d+( |$|\\n)");
 		public static string ParseMention(string input) {
 			int userNo;
-			string result = mentionedUserParser.Replace(input, delegate(Match match) {
+			return mentionedUserParser.Replace(input, delegate(Match match) {
 				var string_userNo = match.Value.Substring(1);
 				if (int.TryParse(string_userNo, out userNo)) {
 					if (userNo <= 0)
@@ -514,8 +511,6 @@ namespace OtakusRoom
 					return match.Value;
 				}
 			});
-
-			return result;
 		}
 
 		public static string LocalizedMakeRoom(string text) {

@@ -52,7 +52,6 @@ namespace OtakusRoom
 				
 				var lines = text.Split ('\n');
 				StringBuilder builder = new StringBuilder ();
-				string line;
 				string separator = string.Empty;
 				foreach (var toTranslate in lines) {
 					if (token.WaitHandle.WaitOne (0))
@@ -81,17 +80,14 @@ namespace OtakusRoom
 										if (inner2 is JArray) {
 											var jarray3 = inner2 as JArray;
 											foreach (JToken inner3 in jarray3) {
-												line = inner3.ToObject<string> ();
-												builder.Append (line);
+												builder.Append (inner3.ToObject<string> ());
 											}
 										} else {
-											line = inner2.ToObject<string> ();
-											builder.Append (line);
+											builder.Append (inner2.ToObject<string> ());
 										}
 									}
 								} else {
-									line = inner.ToObject<string> ();
-									builder.Append (line);
+									builder.Append (inner.ToObject<string> ());
 								}
 							}
 						}
