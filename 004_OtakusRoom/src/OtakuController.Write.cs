@@ -7,7 +7,7 @@ namespace OtakusRoom
 {
 	public partial class OtakuController
 	{
-		public static DateTime HeadForDateTimeNow()
+		public static DateTime GetUtcNow()
 		{
 			return DateTime.UtcNow;
 		}

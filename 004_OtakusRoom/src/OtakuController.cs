@@ -41,7 +41,7 @@ namespace OtakusRoom
 			else
 			{
 				string message = GetLocalString("error_request");
-				DialogResult result = await device.ShowMessageBox(message, DialogButtons.Ok);
+				await device.ShowMessageBox(message, DialogButtons.Ok);
 
 				return false;
 			}
@@ -225,7 +225,7 @@ namespace OtakusRoom
 
 			var text = this.MakeRequestText(requestBody, true);
 
-			var response = await OtakuClient2.Request<SimpleResponse>("ReportReply.102", text, CancellationToken.None);
+			await OtakuClient2.Request<SimpleResponse>("ReportReply.102", text, CancellationToken.None);
 		}
 
 		async Task ReportContent(OtakuContent content)
@@ -241,7 +241,7 @@ namespace OtakusRoom
 
 			var text = this.MakeRequestText(requestBody, true);
 
-			var response = await OtakuClient2.Request<SimpleResponse>("ReportContent.102", text, CancellationToken.None);
+			await OtakuClient2.Request<SimpleResponse>("ReportContent.102", text, CancellationToken.None);
 		}
 
 		public async Task ReportReplyUser(OtakuReply reply)
@@ -429,9 +429,9 @@ namespace OtakusRoom
 
 			for (int i=0; i<result.Count; i++)
 			{
-				OtakuContent contact = result[i];
+				OtakuContent content = result[i];
 
-				if (reportedPostList.Contains(contact.BoardNo) || reportedUserList.Contains(contact.WriterNo) || deletePostList.Contains(contact.BoardNo))
+				if (reportedPostList.Contains(content.BoardNo) || reportedUserList.Contains(content.WriterNo) || deletePostList.Contains(content.BoardNo))
 				{
 					result.RemoveAt(i);
 					i--;
@@ -451,14 +451,14 @@ namespace OtakusRoom
 
 			if (list.Count == 0)
 			{
-				DateTime toDateTime1970 = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+				DateTime unixEpoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
 				OtakuContent result = new OtakuContent();
 				result.RoomName = GetLocalString("follow_empty");
 				result.ReplyCount = 0;
 				result.WriterComment = "OTAKU";
 				result.LikeCount = 0;
-				result.CreatedDate = toDateTime1970;
+				result.CreatedDate = unixEpoch;
 				result.FileNameList = new List<string>();
 				result.MessageText = string.Empty;
 				return new List<OtakuContent>() { result };
@@ -491,14 +491,14 @@ namespace OtakusRoom
 
 			if (list == null && timelineKind == OtakuTimeLine.Follow)
 			{
-				DateTime toDateTime1970 = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+				DateTime unixEpoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
 				OtakuContent result = new OtakuContent();
 				result.RoomName = GetLocalString("unfollow_empty");
 				result.ReplyCount = 0;
 				result.WriterComment = "OTAKU";
 				result.LikeCount = 0;
-				result.CreatedDate = toDateTime1970;
+				result.CreatedDate = unixEpoch;
 				result.FileNameList = new List<string>();
 				result.MessageText = string.Empty;
 				return new List<OtakuContent>() { result };
@@ -578,22 +578,21 @@ namespace OtakusRoom
 
 		Guid LoadOrCreateGuid()
 		{
-			string text = PCLHelper.LoadFromBackup("OtakuKeyNamesDeviceId");
+			string encryptedId = PCLHelper.LoadFromBackup("OtakuKeyNamesDeviceId");
 
-			if (!string.IsNullOrEmpty(text))
+			if (!string.IsNullOrEmpty(encryptedId))
 			{
-				string original = PCLHelper.Decrypt(text);
+				string decryptedId = PCLHelper.Decrypt(encryptedId);
 
-				if (!string.IsNullOrEmpty(original))
+				if (!string.IsNullOrEmpty(decryptedId))
 				{
-					return Guid.Parse(original);
+					return Guid.Parse(decryptedId);
 				}
 			}
 
 			Guid guid = Guid.NewGuid();
-			string text2 = guid.ToString();
-			text = PCLHelper.Encrypt(text2);
-			PCLHelper.SaveToBackup("OtakuKeyNamesDeviceId", text);
+			encryptedId = PCLHelper.Encrypt(guid.ToString());
+			PCLHelper.SaveToBackup("OtakuKeyNamesDeviceId", encryptedId);
 			return guid;
 		}
 
@@ -684,13 +683,13 @@ namespace OtakusRoom
 				return null;
 			}
 
-			string current = OtakuLocalStrings.CurrentLanguage;
+			string currentLanguage = OtakuLocalStrings.CurrentLanguage;
 
-			if (current=="ko"||current=="ja")
+			if (currentLanguage=="ko"||currentLanguage=="ja")
 			{
-				if (table.ContainsKey(current))
+				if (table.ContainsKey(currentLanguage))
 				{
-					return table[current];
+					return table[currentLanguage];
 				}
 				else
 				{
@@ -768,16 +767,16 @@ namespace OtakusRoom
 			}
 			else if (response.ServerDown)
 			{
-				string tryMyBest = this.GetLocalString("checkserver_serverdown");
+				string serverDownMessage = this.GetLocalString("checkserver_serverdown");
 
-				string defaultMessage = EnglishDefaultLocalizedString(response.NoticeText);
+				string noticeMessage = EnglishDefaultLocalizedString(response.NoticeText);
 
-				if (defaultMessage != null)
+				if (noticeMessage != null)
 				{
-					tryMyBest = defaultMessage;
+					serverDownMessage = noticeMessage;
 				}
 
-				await device.ShowMessageBox(tryMyBest, DialogButtons.Ok);
+				await device.ShowMessageBox(serverDownMessage, DialogButtons.Ok);
 				return false;
 			}
 			else
@@ -831,16 +830,16 @@ namespace OtakusRoom
 		{
 			int userNo = GetSavedUserNo();
 
-			OtakuPushId temp = new OtakuPushId();
-			temp.Type = type;
-			temp.UserNo = userNo;
-			temp.Id = pushId;
+			OtakuPushId pushIdInfo = new OtakuPushId();
+			pushIdInfo.Type = type;
+			pushIdInfo.UserNo = userNo;
+			pushIdInfo.Id = pushId;
 
 			RegisterPushIdRequest requestBody = new RegisterPushIdRequest()
 			{
 				UserNo = GetSavedUserNo(),
 				DeviceId = GetSavedDeviceId(),
-				OtakuPushId = JsonHelper.ToJsonString(temp)
+				OtakuPushId = JsonHelper.ToJsonString(pushIdInfo)
 			};
 
 			string text = MakeRequestText(requestBody, true);
@@ -904,8 +903,7 @@ namespace OtakusRoom
 
 		public bool NeedToRegister()
 		{
-			int num = GetSavedUserNo();
-			if (num <= 0)
+			if (GetSavedUserNo() <= 0)
 			{
 				return true;
 			}
@@ -957,21 +955,20 @@ namespace OtakusRoom
 
 			if (list == null)
 			{
-				OtakuHistory otakuHistory = new OtakuHistory() { How = HistoryHow.Reply, When = OtakuController.HeadForDateTimeNow(), SummaryText = this.GetLocalString("history_gone") };
+				OtakuHistory goneNotice = new OtakuHistory() { How = HistoryHow.Reply, When = OtakuController.GetUtcNow(), SummaryText = this.GetLocalString("history_gone") };
 				list = new List<OtakuHistory>()
 				{
-					otakuHistory
+					goneNotice
 				};
 			}
 			else if (list.Count == 0 && pageNo == long.MaxValue)
 			{
-				OtakuHistory otakuHistory2 = new OtakuHistory() { How = HistoryHow.Reply, When = OtakuController.HeadForDateTimeNow(), SummaryText = this.GetLocalString("history_empty") };
-				list.Add(otakuHistory2);
+				OtakuHistory emptyNotice = new OtakuHistory() { How = HistoryHow.Reply, When = OtakuController.GetUtcNow(), SummaryText = this.GetLocalString("history_empty") };
+				list.Add(emptyNotice);
 			}
 
 			//filter here!
-			list = FilterAlarmList(list);
-			return list;
+			return FilterAlarmList(list);
 		}
 
 		#endregion
@@ -1049,12 +1046,12 @@ namespace OtakusRoom
 			}
 
 			device.HideKeyboard();
-			SearchRoomRequest requestBody2 = new SearchRoomRequest()
+			SearchRoomRequest requestBody = new SearchRoomRequest()
 			{
 				Text = keyword
 			};
 
-			string text = MakeRequestText(requestBody2, false);
+			string text = MakeRequestText(requestBody, false);
 
 			List<SearchRoomResponse> list = await this.Request<List<SearchRoomResponse>>("SearchRoom.102", text);
 
@@ -1110,8 +1107,7 @@ namespace OtakusRoom
 
 		public void ClearRoomHistory()
 		{
-			List<SearchRoomResponse> list = new List<SearchRoomResponse>();
-			Save("RoomHistory", list);
+			Save("RoomHistory", new List<SearchRoomResponse>());
 		}
 
 		public void EnterRoom(int roomNo, string roomName)
@@ -1185,7 +1181,7 @@ namespace OtakusRoom
 
 				if (fileData == null)
 				{
-					DialogResult result = await this.ShowLocalizedMessageBox("read_file_fail", DialogButtons.Ok);
+					await this.ShowLocalizedMessageBox("read_file_fail", DialogButtons.Ok);
 					return 0L;
 				}
 				else
@@ -1215,7 +1211,7 @@ namespace OtakusRoom
 						{
 							if (!cancellationToken.IsCancellationRequested)
 							{
-								DialogResult result = await this.ShowLocalizedMessageBox("error_naverblog", DialogButtons.Ok);
+								await this.ShowLocalizedMessageBox("error_naverblog", DialogButtons.Ok);
 							}
 
 							return 0L;
@@ -1234,37 +1230,37 @@ namespace OtakusRoom
 				ParsedLink = await MakeParsedLink(text, parsedLink)
 			};
 
-			var requestBody2 = new EditContentRequestWrapper()
+			var requestWrapper = new EditContentRequestWrapper()
 			{
 				Request = JsonHelper.ToJsonString(requestBody),
 				UploadFileList = fileDataList
 			};
 
-			string text2 = this.MakeRequestText(requestBody2, true);
-			var response = await OtakuClient2.Request<EditContentResponse>("EditContent.102", text2, CancellationToken.None);
+			string requestText = this.MakeRequestText(requestWrapper, true);
+			var response = await OtakuClient2.Request<EditContentResponse>("EditContent.102", requestText, CancellationToken.None);
 
 			if (response == null)
 			{
-				DialogResult result = await this.ShowLocalizedMessageBox("error_request", DialogButtons.Ok);
+				await this.ShowLocalizedMessageBox("error_request", DialogButtons.Ok);
 
 				return 0L;
 			}
 
 			if (response.ResultState.NotProperRequest)
 			{
-				DialogResult result = await this.ShowLocalizedMessageBox("writereply_invaliddata", DialogButtons.Ok);
+				await this.ShowLocalizedMessageBox("writereply_invaliddata", DialogButtons.Ok);
 				return 0L;
 			}
 
 			if (response.ResultState.OutOfBalance)
 			{
-				DialogResult result = await this.ShowLocalizedMessageBox("writereply_outofbalance", DialogButtons.Ok);
+				await this.ShowLocalizedMessageBox("writereply_outofbalance", DialogButtons.Ok);
 				return 0L;
 			}
 
 			if (response.ResultState.FileSizeLimitExceeded)
 			{
-				DialogResult result = await this.ShowLocalizedMessageBox("writereply_filesizelimitexceeded", DialogButtons.Ok);
+				await this.ShowLocalizedMessageBox("writereply_filesizelimitexceeded", DialogButtons.Ok);
 				return 0L;
 			}
 
@@ -1274,7 +1270,7 @@ namespace OtakusRoom
 			}
 			else
 			{
-				DialogResult result = await this.ShowLocalizedMessageBox("error_request", DialogButtons.Ok);
+				await this.ShowLocalizedMessageBox("error_request", DialogButtons.Ok);
 
 				return 0L;
 			}
@@ -1284,12 +1280,11 @@ namespace OtakusRoom
 		{
 			var cancellationToken = new CancellationToken();
 
-			var now = OtakuController.HeadForDateTimeNow();
-			SaveCurrentWriteTime(now);
+			SaveCurrentWriteTime(OtakuController.GetUtcNow());
 
 			if (HasOffensiveUrl(text))
 			{
-				DialogResult result = await this.ShowLocalizedMessageBox("error_offensiveurl", DialogButtons.Ok);
+				await this.ShowLocalizedMessageBox("error_offensiveurl", DialogButtons.Ok);
 				return 0L;
 			}
 
@@ -1314,7 +1309,7 @@ namespace OtakusRoom
 						{
 							if (!cancellationToken.IsCancellationRequested)
 							{
-								DialogResult result = await this.ShowLocalizedMessageBox("error_naverblog", DialogButtons.Ok);
+								await this.ShowLocalizedMessageBox("error_naverblog", DialogButtons.Ok);
 							}
 
 							return 0L;
@@ -1332,7 +1327,7 @@ namespace OtakusRoom
 
 				if (fileData == null)
 				{
-					DialogResult result = await this.ShowLocalizedMessageBox("read_file_fail", DialogButtons.Ok);
+					await this.ShowLocalizedMessageBox("read_file_fail", DialogButtons.Ok);
 					return 0L;
 				}
 				else
@@ -1351,43 +1346,43 @@ namespace OtakusRoom
 				ParsedLink = await MakeParsedLink(text, parsedLink)
 			};
 
-			var requestBody2 = new MakeContentRequestWrapper()
+			var requestWrapper = new MakeContentRequestWrapper()
 			{
 				Request = JsonHelper.ToJsonString(requestBody),
 				UploadFileList = fileDataList
 			};
 
-			string text2 = this.MakeRequestText(requestBody2, true);
-			var response = await OtakuClient2.Request<MakeContentResponse>("MakeContent.102", text2, CancellationToken.None);
+			string requestText = this.MakeRequestText(requestWrapper, true);
+			var response = await OtakuClient2.Request<MakeContentResponse>("MakeContent.102", requestText, CancellationToken.None);
 
 			if (response == null)
 			{
-				DialogResult result = await this.ShowLocalizedMessageBox("error_request", DialogButtons.Ok);
+				await this.ShowLocalizedMessageBox("error_request", DialogButtons.Ok);
 
 				return 0L;
 			}
 
 			if (response.ResultState.NotProperRequest)
 			{
-				DialogResult result = await this.ShowLocalizedMessageBox("writereply_invaliddata", DialogButtons.Ok);
+				await this.ShowLocalizedMessageBox("writereply_invaliddata", DialogButtons.Ok);
 				return 0L;
 			}
 
 			if (response.ResultState.OutOfBalance)
 			{
-				DialogResult result = await this.ShowLocalizedMessageBox("writereply_outofbalance", DialogButtons.Ok);
+				await this.ShowLocalizedMessageBox("writereply_outofbalance", DialogButtons.Ok);
 				return 0L;
 			}
 
 			if (response.ResultState.FileSizeLimitExceeded)
 			{
-				DialogResult result = await this.ShowLocalizedMessageBox("writereply_filesizelimitexceeded", DialogButtons.Ok);
+				await this.ShowLocalizedMessageBox("writereply_filesizelimitexceeded", DialogButtons.Ok);
 				return 0L;
 			}
 
 			if (response.ResultState.TooManyWrite)
 			{
-				DialogResult result = await this.ShowLocalizedMessageBox("writereply_toomanywrite", DialogButtons.Ok);
+				await this.ShowLocalizedMessageBox("writereply_toomanywrite", DialogButtons.Ok);
 				return 0L;
 			}
 
@@ -1403,7 +1398,7 @@ namespace OtakusRoom
 			}
 			else
 			{
-				DialogResult result = await this.ShowLocalizedMessageBox("error_request", DialogButtons.Ok);
+				await this.ShowLocalizedMessageBox("error_request", DialogButtons.Ok);
 
 				return 0L;
 			}
@@ -1588,9 +1583,9 @@ namespace OtakusRoom
 				Text = text
 			};
 
-			string text2 = MakeRequestText(requestBody, true);
+			string requestText = MakeRequestText(requestBody, true);
 
-			bool isSuccess = await this.SimpleRequest("MakeLike.102", text2);
+			bool isSuccess = await this.SimpleRequest("MakeLike.102", requestText);
 
 			//SUCESS => SAVE LIKE HISTORY
 			if (isSuccess)
@@ -1618,7 +1613,7 @@ namespace OtakusRoom
 
 			if (HasOffensiveUrl(text))
 			{
-				DialogResult result = await this.ShowLocalizedMessageBox("error_offensiveurl", DialogButtons.Ok);
+				await this.ShowLocalizedMessageBox("error_offensiveurl", DialogButtons.Ok);
 				return false;
 			}
 
@@ -1647,15 +1642,15 @@ namespace OtakusRoom
 				}
 			}
 
-			MakeReplyRequestWrapper requestBody2 = new MakeReplyRequestWrapper()
+			MakeReplyRequestWrapper requestWrapper = new MakeReplyRequestWrapper()
 			{
 				Request = JsonHelper.ToJsonString(requestBody),
 				UploadFile = uploadFile,
 			};
 
-			string text2 = MakeRequestText(requestBody2, true);
+			string requestText = MakeRequestText(requestWrapper, true);
 
-			MakeReplyResponse response = await this.Request<MakeReplyResponse>("MakeReply.102", text2);
+			MakeReplyResponse response = await this.Request<MakeReplyResponse>("MakeReply.102", requestText);
 
 			if (response == null)
 			{
@@ -1665,19 +1660,19 @@ namespace OtakusRoom
 
 			if (response.ResultState.NotProperRequest)
 			{
-				DialogResult result = await this.ShowLocalizedMessageBox("writereply_invaliddata", DialogButtons.Ok);
+				await this.ShowLocalizedMessageBox("writereply_invaliddata", DialogButtons.Ok);
 				return false;
 			}
 
 			if (response.ResultState.OutOfBalance)
 			{
-				DialogResult result = await this.ShowLocalizedMessageBox("writereply_outofbalance", DialogButtons.Ok);
+				await this.ShowLocalizedMessageBox("writereply_outofbalance", DialogButtons.Ok);
 				return false;
 			}
 
 			if (response.ResultState.FileSizeLimitExceeded)
 			{
-				DialogResult result = await this.ShowLocalizedMessageBox("writereply_filesizelimitexceeded", DialogButtons.Ok);
+				await this.ShowLocalizedMessageBox("writereply_filesizelimitexceeded", DialogButtons.Ok);
 				return false;
 			}
 
@@ -1696,12 +1691,12 @@ namespace OtakusRoom
 		#region 동록차단
 		private void CheckVersion()
 		{
-			string text = PCLDevice.GetClientVersion();
-			string text2 = PCLHelper.Load("SavedClientVersion");
+			string clientVersion = PCLDevice.GetClientVersion();
+			string savedClientVersion = PCLHelper.Load("SavedClientVersion");
 
-			if (text != text2)
+			if (clientVersion != savedClientVersion)
 			{
-				PCLHelper.Save("SavedClientVersion", text);
+				PCLHelper.Save("SavedClientVersion", clientVersion);
 				this.Save("SavedPushId", string.Empty);
 				this.Save("NewVersionCheck", true);
 			}
@@ -1709,15 +1704,15 @@ namespace OtakusRoom
 
 		Guid LoadSavedGuid()
 		{
-			string text = PCLHelper.LoadFromBackup("OtakuKeyNamesDeviceId");
+			string encryptedId = PCLHelper.LoadFromBackup("OtakuKeyNamesDeviceId");
 
-			if (!string.IsNullOrEmpty(text))
+			if (!string.IsNullOrEmpty(encryptedId))
 			{
-				string original = PCLHelper.Decrypt(text);
+				string decryptedId = PCLHelper.Decrypt(encryptedId);
 
-				if (!string.IsNullOrEmpty(original))
+				if (!string.IsNullOrEmpty(decryptedId))
 				{
-					return Guid.Parse(original);
+					return Guid.Parse(decryptedId);
 				}
 			}
 
@@ -1752,13 +1747,12 @@ namespace OtakusRoom
 
 				if (deviceAndroidId != null)
 				{
-					Guid restoreGuid = await this.RestoreGuid(deviceAndroidId);
+					Guid restoredGuid = await this.RestoreGuid(deviceAndroidId);
 
-					if (restoreGuid != Guid.Empty)
+					if (restoredGuid != Guid.Empty)
 					{
-						string restoreguidstr = restoreGuid.ToString();
-						string enc = PCLHelper.Encrypt(restoreguidstr);
-						PCLHelper.SaveToBackup("OtakuKeyNamesDeviceId", enc);
+						string encryptedGuid = PCLHelper.Encrypt(restoredGuid.ToString());
+						PCLHelper.SaveToBackup("OtakuKeyNamesDeviceId", encryptedGuid);
 						PCLHelper.SaveToBackup("SavedAndroidId", deviceAndroidId);
 					}
 				}
@@ -1802,11 +1796,11 @@ namespace OtakusRoom
 				return Guid.Empty;
 			}
 
-			var userGuid = response.GUID;
+			var encryptedGuid = response.GUID;
 
-			if (!string.IsNullOrEmpty(userGuid))
+			if (!string.IsNullOrEmpty(encryptedGuid))
 			{
-				return Guid.Parse(PCLHelper.Decrypt(userGuid));
+				return Guid.Parse(PCLHelper.Decrypt(encryptedGuid));
 			}
 			else
 			{
@@ -1816,26 +1810,26 @@ namespace OtakusRoom
 
 		void CheckKeychainId()
 		{
-			string guid = PCLHelper.Load("OtakuKeyNamesDeviceId");
+			string savedDeviceId = PCLHelper.Load("OtakuKeyNamesDeviceId");
 
-			string str = PCLSaver.LoadFromKeychain("OtakuKeyNamesDeviceId");
+			string keychainDeviceId = PCLSaver.LoadFromKeychain("OtakuKeyNamesDeviceId");
 
-			if (!string.IsNullOrEmpty(str))
+			if (!string.IsNullOrEmpty(keychainDeviceId))
 			{
-				if (string.IsNullOrEmpty(guid))
+				if (string.IsNullOrEmpty(savedDeviceId))
 				{
-					PCLHelper.Save("OtakuKeyNamesDeviceId", str);
+					PCLHelper.Save("OtakuKeyNamesDeviceId", keychainDeviceId);
 				}
 			}
 			else
 			{
-				if (string.IsNullOrEmpty(guid))
+				if (string.IsNullOrEmpty(savedDeviceId))
 				{
 					this.LoadOrCreateGuid();
-					guid = PCLHelper.Load("OtakuKeyNamesDeviceId");
+					savedDeviceId = PCLHelper.Load("OtakuKeyNamesDeviceId");
 				}
 
-				PCLSaver.SaveToKeychain("OtakuKeyNamesDeviceId", guid);
+				PCLSaver.SaveToKeychain("OtakuKeyNamesDeviceId", savedDeviceId);
 			}
 		}
 		#endregion
@@ -1847,9 +1841,9 @@ namespace OtakusRoom
 
 			CheckVersion();
 			int savedUserNo = GetSavedUserNo();
-			bool isRight = await this.CheckServer(savedUserNo);
+			bool serverOk = await this.CheckServer(savedUserNo);
 
-			if (!isRight)
+			if (!serverOk)
 			{
 				return 0;
 			}
@@ -1872,11 +1866,11 @@ namespace OtakusRoom
 			else
 			{
 				CheckKeychainId();
-				string text = await device.LoadPushId();
+				string devicePushId = await device.LoadPushId();
 
-				if (!string.IsNullOrEmpty(text) && savedPushId != text)
+				if (!string.IsNullOrEmpty(devicePushId) && savedPushId != devicePushId)
 				{
-					savedPushId = text;
+					savedPushId = devicePushId;
 				}
 				else
 				{
@@ -2029,11 +2023,10 @@ namespace OtakusRoom
 		public async Task<bool> ResetReported()
 		{
 			string message = OtakuLocalStrings.GetString("confirm_reset_reported");
-			var btns = DialogButtons.YesNo;
 
 			bool result = false;
 
-			var dialogResult = await this.device.ShowMessageBox(message, btns);
+			var dialogResult = await this.device.ShowMessageBox(message, DialogButtons.YesNo);
 
 			if (dialogResult == DialogResult.Yes)
 			{
